@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+/// <summary>
+/// Little-endian or big-endian follows the platform through BitConverter; reads must follow the
+/// exact order and types used when writing.
+/// </summary>
+public class ByteSerializer {
+	readonly List<byte> _bytes = new List<byte>();
+	int _marker;
+	byte[] _read;
+
+	public ByteSerializer() {
+	}
+
+	public ByteSerializer(byte[] bytes) {
+		if (bytes == null)
+			return;
+		_bytes.AddRange(bytes.ToArray());
+	}
+
+	public byte[] GetBytes() {
+		var tmp = _bytes.ToArray();
+		return tmp;
+	}
+
+	/// <summary>
+	/// Reads work on a snapshot, so Add after BeginRead is not visible until BeginRead is called
+	/// again.
+	/// </summary>
+	public void BeginRead() {
+		_read = _bytes.ToArray();
+		_marker = 0;
+	}
+
+	public void Add(bool value) {
+		_bytes.Add((byte)(value ? 1 : 0));
+	}
+
+	public void Add(double value) {
+		_bytes.AddRange(BitConverter.GetBytes(value).ToArray());
+	}
+
+	public void Add(float value) {
+		_bytes.AddRange(BitConverter.GetBytes(value).ToArray());
+	}
+
+	public void Add(int value) {
+		_bytes.AddRange(BitConverter.GetBytes(value).ToArray());
+	}
+
+	public void Add(long value) {
+		_bytes.AddRange(BitConverter.GetBytes(value).ToArray());
+	}
+
+	/// <summary>
+	/// Length in bytes as a 4-byte int, then UTF-8 bytes; e.g. "ab" takes 4 + 2 = 6 bytes.
+	/// </summary>
+	public void Add(string value) {
+		var buf = Encoding.UTF8.GetBytes(value);
+		_bytes.AddRange(BitConverter.GetBytes(buf.Length).ToArray());
+		_bytes.AddRange(buf.ToArray());
+	}
+
+	public void Add(uint value) {
+		_bytes.AddRange(BitConverter.GetBytes(value).ToArray());
+	}
+
+	public bool GetBoolean() {
+		// Any byte other than 1 reads as false.
+		var tmp = _read[_marker] == 1;
+		_marker++;
+		return tmp;
+	}
+
+	public double GetDouble() {
+		var tmp = BitConverter.ToDouble(_read, _marker);
+		_marker += 8;
+		return tmp;
+	}
+
+	public float GetFloat() {
+		var tmp = BitConverter.ToSingle(_read, _marker);
+		_marker += 4;
+		return tmp;
+	}
+
+	public int GetInt() {
+		var tmp = BitConverter.ToInt32(_read, _marker);
+		_marker += 4;
+		return tmp;
+	}
+
+	public long GetLong() {
+		var tmp = BitConverter.ToInt64(_read, _marker);
+		_marker += 8;
+		return tmp;
+	}
+
+	public string GetString() {
+		var len = BitConverter.ToInt32(_read, _marker);
+		_marker += 4;
+		var tmp = Encoding.UTF8.GetString(_read, _marker, len);
+		_marker += len;
+		return tmp;
+	}
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+ 
+public class DEBUG_JoystickArrow : MonoBehaviour {
+  private exSprite sp;
+  
+  void Awake() {
+    sp = GetComponent<exSprite>();
+  }
+
+  void Update() {
+    // A zero input vector means no stick direction, so the arrow is hidden.
+    if (GM.IM.inputPosition != Vector2.zero) {
+      sp.enabled = true;
+      transform.rotation = Quaternion.FromToRotation(Vector3.left, GM.IM.inputPosition);
+    } else {
+      sp.enabled = false;
+    }
+    // Kept 600 units toward the camera from the selected character so it draws in front.
+    transform.position = Character_Selector.selectedCharacter.tr.position + Vector3.back * 600;
+  }
+}

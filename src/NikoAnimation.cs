@@ -1,0 +1,56 @@
+using UnityEngine;
+using System.Collections;
+
+public class NikoAnimation : MonoBehaviour {
+	[HideInInspector]
+    public Animation a;
+	
+	private Animation m;
+    [HideInInspector]
+    public bool moving;
+
+	public void PopDown(GameObject monster = null) {
+        a.Stop();
+        a.Play("NikoMap_PopDown");
+        
+		// The previous node's monster pops back up after the marker's pop-down clip has finished.
+		if (m != null) {
+			StartCoroutine(ResetMonster(m, a.clip.length));
+			m = null;
+		}
+		
+        if(monster != null)
+		{
+            m = monster.GetComponent<Animation>();
+			m.Play("MonsterMap_PopDown");
+        }			
+	}
+
+	public void PopUp() {
+        a.Stop();
+        a.Play("NikoMap_PopUp");
+	}
+
+    public void Init(Vector3 pos, GameObject monster = null)
+	{
+        if(monster != null)
+		{
+            m = monster.GetComponent<Animation>();
+			m.Play("MonsterMap_PopDown");
+        }
+       
+		transform.position = new Vector3(pos.x, pos.y, transform.position.z);
+	}
+	
+	public float AnimationTime() {
+		return a.clip.length;
+	}
+	
+	//Reset monster state coroutine
+	IEnumerator ResetMonster(Animation monster, float t)
+	{
+		// Waits t seconds, then plays the monster's pop-up.
+		yield return new WaitForSeconds(t);
+		monster.Play("MonsterMap_PopUp");
+	}
+}

@@ -9,6 +9,10 @@ public class Enemy : Character
 	public const int STATE_DYING = 5;
 	public const int STATE_FROZEN = 7;
 	public const int STATE_STUNNED = 8;
+	public const int STATE_MIRROR = 9;
+	public const int STATE_MARKED_FOR_DEATH = 10;
+	// Respawn ends in STATE_IDLE; sharing its value makes a respawned enemy start over.
+	public const int STATE_START = STATE_IDLE;
 	
 	const int EFFECTS_CHANNEL = 4;
 	

@@ -204,6 +204,13 @@ public static class GM {
 		right
 	}
 	
+	// states compared with a character's state: any power active, and Niko holding a block
+	public static class playerState
+	{
+		public const int sonar = Player_Movement.STATE_POWER_ACTIVE;
+		public const int blockPulling = Niko_Player_Movement.State.PUSHING;
+	}
+	
 	// level bound sampling function that makes sure character cannot leave the level
 	public static void SetMapBounds(float minX, float maxX, float minY, float maxY, float screenWidthInWorld, float screenHeightInWorld)
 	{

@@ -22,6 +22,13 @@ public class Niko_Player_Movement : Player_Movement {
 
 	AudioClip blockGrabSnd;
 
+	// Niko's names for the states he passes through while grabbing and pushing a block.
+	public static class State {
+		public const int INACTIVE = STATE_IDLE;
+		public const int NORMAL = STATE_START_STAND;
+		public const int PUSHING = STATE_POWER_ACTIVE;
+	}
+
 
 	
 	public override void Awake ()
@@ -170,7 +177,7 @@ public class Niko_Player_Movement : Player_Movement {
 
                 // The axis code is 1 for vertical faces and 2 for horizontal faces, cast to
                 // GM.directions.
-                lockedAxis = (GM.directions)axisToLock;
+                lockedAxis = (int)(GM.directions)axisToLock;
                 waypointOffset = pushingObjectOffset;
                 aligning = false;
 
@@ -329,7 +336,7 @@ public class Niko_Player_Movement : Player_Movement {
 		}
 		pushing = false;
 		pushingObject = null;
-		lockedAxis = GM.directions.NONE;
+		lockedAxis = 0;
 		waypointOffset = Vector3.zero;
 		if (deactivateOnStopActionOrWaypoint) {
 			ChangeState(State.INACTIVE);

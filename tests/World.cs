@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A fresh engine for each test: no objects, no saved prefs, and the scene's Localization with the
+/// English file. GM reads its managers once, so its initialiser runs again over the new objects.
+/// </summary>
+public static class World
+{
+	static World()
+	{
+		Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".txt"));
+	}
+
+	public static void Fresh()
+	{
+		Engine.Reset();
+		PlayerPrefs.DeleteAll();
+		if (File.Exists(PlayerPrefs.Path)) File.Delete(PlayerPrefs.Path);
+		var loc = new GameObject("Localization").AddComponent<Localization>();
+		loc.languages = new[] { Resources.Load<TextAsset>("Localization/English") };
+		loc.currentLanguage = "English";
+		typeof(GM).TypeInitializer.Invoke(null, null);
+	}
+
+	/// <summary>An object with the given component, as the scene would hold it.</summary>
+	public static T Make<T>(string name, Vector3 position = default(Vector3)) where T : Component
+	{
+		var go = new GameObject(name);
+		go.transform.position = position;
+		return go.AddComponent<T>();
+	}
+}

@@ -17,7 +17,17 @@ namespace UnityEngine
 	public class BoxCollider : Collider
 	{
 		public Vector3 center, size = Vector3.one;
-		public override Bounds bounds { get { Vector3 s = transform.lossyScale; return new Bounds(transform.TransformPoint(center), Abs(Vector3.Scale(size, s))); } }
+		// The world box around the turned box: a quarter turn swaps its width and height.
+		public override Bounds bounds
+		{
+			get
+			{
+				Vector3 e = Vector3.Scale(size, transform.lossyScale) * 0.5f;
+				Quaternion r = transform.rotation;
+				if (r.x != 0f || r.y != 0f || r.z != 0f) e = Abs(r * new Vector3(e.x, 0f, 0f)) + Abs(r * new Vector3(0f, e.y, 0f)) + Abs(r * new Vector3(0f, 0f, e.z));
+				return new Bounds(transform.TransformPoint(center), Abs(e) * 2f);
+			}
+		}
 		internal static Vector3 Abs(Vector3 v) { return new Vector3(Mathf.Abs(v.x), Mathf.Abs(v.y), Mathf.Abs(v.z)); }
 	}
 	public class SphereCollider : Collider
@@ -30,6 +40,7 @@ namespace UnityEngine
 	{
 		public Vector3 center;
 		public float radius = 0.5f, height = 2f;
+		public override Bounds bounds { get { Vector3 s = BoxCollider.Abs(transform.lossyScale); float r = radius * Mathf.Max(s.x, s.z); return new Bounds(transform.TransformPoint(center), new Vector3(2f * r, Mathf.Max(height * s.y, 2f * r), 2f * r)); } }
 		/// <summary>Moves by motion without collision response, then sends OnControllerColliderHit for each solid collider it overlaps.</summary>
 		public void Move(Vector3 motion)
 		{
@@ -44,7 +55,6 @@ namespace UnityEngine
 				Engine.Send(gameObject, "OnControllerColliderHit", new ControllerColliderHit { controller = this, collider = c, point = p, normal = n == Vector3.zero ? -motion.normalized : n, moveDirection = motion.normalized });
 			}
 		}
-		public override Bounds bounds { get { Vector3 s = BoxCollider.Abs(transform.lossyScale); float r = radius * Mathf.Max(s.x, s.z); return new Bounds(transform.TransformPoint(center), new Vector3(2f * r, Mathf.Max(height * s.y, 2f * r), 2f * r)); } }
 	}
 	public class Rigidbody : Component
 	{
@@ -231,11 +241,12 @@ namespace UnityEngine
 				foreach (Component c in go.components)
 					if (c is Collider col && col.enabled && !col.destroyed)
 					{
-						Bounds b = col.bounds;
 						Rigidbody rb = Body(go.transform, bodies);
-						all.Add(new Entry { c = col, lo = b.min, hi = b.max, rb = rb, body = controller || (object)rb != null });
+						all.Add(new Entry { c = col, rb = rb, body = controller || (object)rb != null });
 					}
 			}
+			if (!all.Any(e => e.body)) { contacts.Clear(); return; }
+			for (int i = 0; i < all.Count; i++) { Entry e = all[i]; Bounds b = e.c.bounds; e.lo = b.min; e.hi = b.max; all[i] = e; }
 			var now = new Dictionary<(int, int), Contact>();
 			for (int i = 0; i < all.Count; i++)
 			{

@@ -38,6 +38,7 @@ namespace UnityEngine
 		internal static Dictionary<string, float> axes = new Dictionary<string, float>();
 		internal static bool mouse, prevMouse, mouseThisFrame, prevMouseThisFrame;
 		internal static Touch[] touches = new Touch[0];
+		internal static string[] joysticks = new string[0];
 		public static Vector3 mousePosition { get; internal set; }
 
 		static bool Get(Dictionary<string, bool> d, string n) { bool b; return d.TryGetValue(n, out b) && b; }
@@ -51,13 +52,13 @@ namespace UnityEngine
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !mouseThisFrame && prevMouseThisFrame; }
 		public static int touchCount { get { return touches.Length; } }
 		public static Touch GetTouch(int i) { return touches[i]; }
-		public static string[] GetJoystickNames() { return new string[0]; }
+		public static string[] GetJoystickNames() { return joysticks; }
 
 		internal static void BeginFrame() { mouseThisFrame = mouse; prevMouseThisFrame = prevMouse; }
 		internal static void EndFrame() { prevButtons = new Dictionary<string, bool>(buttons); prevMouse = mouse; }
 		internal static void Reset()
 		{
-			buttons.Clear(); prevButtons.Clear(); axes.Clear(); touches = new Touch[0];
+			buttons.Clear(); prevButtons.Clear(); axes.Clear(); touches = new Touch[0]; joysticks = new string[0];
 			mouse = prevMouse = mouseThisFrame = prevMouseThisFrame = false; mousePosition = Vector3.zero;
 		}
 	}
@@ -142,6 +143,8 @@ namespace UnityEngine
 	public static class Resources
 	{
 		public static string Folder { get { return System.IO.Path.Combine(AppContext.BaseDirectory, "Resources"); } }
+		// The same path gives the same asset, as Unity's loaded assets do.
+		static readonly Dictionary<string, Object> art_ = new Dictionary<string, Object>();
 		static readonly string[] audioFolders = { "Music", "Effects", "Sounds", "Audio" };
 
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
@@ -161,7 +164,9 @@ namespace UnityEngine
 			if (type == typeof(Object) && audioFolders.Contains(path.Split('/')[0], StringComparer.OrdinalIgnoreCase)) type = typeof(AudioClip);
 			if (type == typeof(AudioClip) || type == typeof(Texture) || type == typeof(Texture2D) || type == typeof(Sprite) || type == typeof(Material))
 			{
-				var art = (Object)Activator.CreateInstance(type);
+				Object art;
+				string key = type.Name + ":" + path.ToLowerInvariant();
+				if (!art_.TryGetValue(key, out art) || art == null) art_[key] = art = (Object)Activator.CreateInstance(type);
 				art.name = leaf;
 				return art;
 			}

@@ -111,10 +111,10 @@ public class Character_Selector : MonoBehaviour
 	{
 		if(selectAllowed)
 		{
+			checkCharacterHotkeys();
+			
 			if(inOverviewMode)
 			{
-				checkCharacterHotkeys();
-				
 				// Zoom in button is released
 				if( justClickedCharButton || pauseAfterZoomIn || checkZoomButton() ||
 					detectPinch(true) || detectCharacterTap() )

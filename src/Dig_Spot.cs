@@ -15,7 +15,7 @@ public class Dig_Spot : MonoBehaviour {
 			// the save mask.
 			goldID = (int)Mathf.Pow(2, goldID);
 			
-			int goldPowerupmask = PlayerPrefs.GetInt(Application.loadedLevelName + "_save");
+			int goldPowerupmask = PlayerPrefs.GetInt(Scene_Manager.selectedLevel.id + "_save");
 			if ((goldPowerupmask & goldID) != 0) {
 				hasBeenDug = true;
 			}
@@ -53,6 +53,7 @@ public class Dig_Spot : MonoBehaviour {
 
 
 			hasBeenDug = true;
+			PlayerPrefs.SetInt(Scene_Manager.selectedLevel.id + "_save", PlayerPrefs.GetInt(Scene_Manager.selectedLevel.id + "_save") | goldID);
 		}
 
 	}

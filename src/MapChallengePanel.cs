@@ -44,6 +44,7 @@ public class MapChallengePanel : MonoBehaviour {
 		tween = GetComponent<UITweener>();
 		tween.Reset();
 		tween.enabled = false;
+		foreach (Level_Select_Character_Button b in monsterButtons) b.cp = this;
 		
 		zoneName = GM.TM.GetZoneDisplayName(Application.loadedLevelName) + ": ";
 	}

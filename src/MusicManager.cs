@@ -24,7 +24,7 @@ public class MusicManager : MonoBehaviour
 	public static int[] levelMusicCounter = {0, 0, 0, 0, 0};
 	public static string[][] levelMusic =
 	{
-		new string[] { "Music_Village_Exterior" },
+		new string[] { "Village_Exterior" },
 		new string[] { "Gameplay_Nogport_01", "Gameplay_Nogport_03", "Gameplay_Nogport_02", "Gameplay_Nogport_03" },
 		new string[] { "Gameplay_Powder_01", "Gameplay_Powder_02" },
 		new string[] { "Gameplay_Apricot_01", "Gameplay_Apricot_02" },
@@ -33,7 +33,7 @@ public class MusicManager : MonoBehaviour
 
 	public static string[][] zoneMapMusic =
 	{
-		new string[] { "Music_Village_Exterior" },
+		new string[] { "Village_Exterior" },
 		new string[] { "Map_Nogport_01", "Map_Nogport_02", "Map_Nogport_03", "Map_Nogport_04", "Map_Nogport_Complete" },
 		new string[] { "Map_Powder_01", "Map_Powder_02", "Map_Powder_03", "Map_Powder_04", "Map_Powder_Complete" },
 		new string[] { "Map_Apricot_01", "Map_Apricot_02", "Map_Apricot_03", "Map_Apricot_04", "Map_Apricot_Complete" },
@@ -106,9 +106,9 @@ public class MusicManager : MonoBehaviour
 		case MusicCollection.ZoneMap:
 			
 			int index = Scene_Manager.instance.zoneID;
-			// Random 0-3 is kept only when zoneID matches no case below; every listed zone
-			// overwrites it.
-			int musicIndex = Random.Range(0, 4);
+			// A random track of the zone's list is kept only when zoneID matches no case below;
+			// every listed zone overwrites it.
+			int musicIndex = Random.Range(0, zoneMapMusic[index].Length);
 			
 			switch(index)
 			{

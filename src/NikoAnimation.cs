@@ -9,6 +9,10 @@ public class NikoAnimation : MonoBehaviour {
     [HideInInspector]
     public bool moving;
 
+	void Awake() {
+		a = animation;
+	}
+
 	public void PopDown(GameObject monster = null) {
         a.Stop();
         a.Play("NikoMap_PopDown");

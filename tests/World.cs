@@ -25,11 +25,19 @@ public static class World
 		loc.languages = new[] { Resources.Load<TextAsset>("Localization/English") };
 		loc.currentLanguage = "English";
 		typeof(GM).TypeInitializer.Invoke(null, null);
-		// The runtime runs a type initializer once per process (Invoke above does not run it again): GM's managers and state are set anew.
-		GM.L = loc; GM.IM = Input_Manager.Instance; GM.SM = Sound_Manager.Instance; GM.paused = false; GM.mapBounds = new float[4];
-		typeof(GM).GetField("defferedLoad", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		ResetGM();
 		// SaveGame.Instance is built once per process; a new game gets the save game a new process builds.
 		GM.SG = (SaveGame)Activator.CreateInstance(typeof(SaveGame), true);
+	}
+
+	/// <summary>
+	/// The runtime runs a type initialiser once per process (TypeInitializer.Invoke does not run it
+	/// again), so GM's managers and state are set anew here, over the current objects.
+	/// </summary>
+	public static void ResetGM()
+	{
+		GM.L = Localization.instance; GM.IM = Input_Manager.Instance; GM.SM = Sound_Manager.Instance; GM.paused = false; GM.mapBounds = new float[4];
+		typeof(GM).GetField("defferedLoad", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 	}
 
 	/// <summary>An object with the given component, as the scene would hold it.</summary>

@@ -74,7 +74,8 @@ public class iTween : MonoBehaviour
 		Vector3 cur = local ? tr.localPosition : tr.position;
 		Vector3 goal = Vec(args, "position", cur, local);
 		Vector3 velocity = Vector3.zero;
-		Vector3 next = Vector3.SmoothDamp(cur, goal, ref velocity, args.Contains("time") ? F(args["time"]) : 0.05f);
+		// As iTween's update calls: the given time is scaled by its updateTimePercentage (0.05).
+		Vector3 next = Vector3.SmoothDamp(cur, goal, ref velocity, (args.Contains("time") ? F(args["time"]) : 1f) * 0.05f);
 		if (local) tr.localPosition = next; else tr.position = next;
 	}
 

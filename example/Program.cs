@@ -1,0 +1,33 @@
+// The host's part for the first scene: builds main_menu as the scene holds it, loads it, clicks Play
+// like a player, and prints the scene the game loads and the progress it holds.
+using System;
+using System.Linq;
+using UnityEngine;
+
+Engine.Quiet = false;
+bool saved = PlayerPrefs.HasKey("SaveData");
+GameObject play = null;
+Engine.Scenes["main_menu"] = () =>
+{
+	var loc = new GameObject("Localization").AddComponent<Localization>();
+	loc.languages = new[] { Resources.Load<TextAsset>("Localization/English"), Resources.Load<TextAsset>("Localization/French") };
+	var title = new GameObject("Title Screen");
+	title.AddComponent<SpriteRenderer>();
+	title.AddComponent<MainMenu_TitleScreen>();
+	var music = new GameObject("MusicManager").AddComponent<MusicManager>();
+	music.musicName = "Main_Menu";
+	play = new GameObject("Play");
+	play.AddComponent<BoxCollider>();
+	play.AddComponent<MainMenu_Play>();
+};
+Application.LoadLevel("main_menu");
+Engine.Step(60);
+Console.WriteLine("main_menu: title " + GameObject.Find("Title Screen").GetComponent<SpriteRenderer>().sprite.name
+	+ ", music " + MusicManager.currentMusicName + "; " + (saved ? "saved game from " + PlayerPrefs.Path : "new game"));
+Engine.Click(play);
+Engine.Step(60);
+Console.WriteLine("scene: " + Application.loadedLevelName);
+Console.WriteLine("unlocked: " + string.Join(", ", GM.SG.GetLevelIDs().Where(id => GM.SG.GetLevel(id).unlocked)));
+Console.WriteLine("played: " + string.Join(", ", GM.SG.GetLevelIDs().Where(id => GM.SG.GetLevel(id).played > 0).Select(id => id + " x" + GM.SG.GetLevel(id).played)));
+Console.WriteLine("gold " + GM.SG.Gold + ", stars " + GM.SG.Stars + ", costume " + GM.SG.SelectedCostumeList["Niko"]
+	+ ", items: " + string.Join(", ", GM.SG.ItemList.Values.Where(i => i.quantity > 0).Select(i => i.id + " x" + i.quantity)));

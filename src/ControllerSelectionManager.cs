@@ -35,8 +35,8 @@ public class ControllerSelectionManager : MonoBehaviour {
     prevTime = 0;
     prevTimeForDelta = 0;
     playBtn = GameObject.Find("Play Button");
+    originalSelection = currentSelection;
     currentSelection = null;
-    originalSelection = null;
     if (selectionGraphic != null)
       selectionGraphic.SetActive(false);
     // Starts disabled, so Update only runs once something enables the manager.
@@ -44,8 +44,7 @@ public class ControllerSelectionManager : MonoBehaviour {
   }
 
   public void OnEnable() {
-    // Re-enabling always restarts from originalSelection, which Awake set to null, so the first
-    // move needs Select to set a node.
+    // Re-enabling always restarts from originalSelection, the starting node that Awake kept.
     currentSelection = originalSelection;
     if (arrowBasedSelection)
       AfterSelection(true);

@@ -60,7 +60,7 @@ public class Input_Manager : MonoBehaviour {
 	private FingerFollowJoystick 	fingerFollowJoystick;
 	public DrawJoystick 			drawJoystick;
 
-	public  InputType 				currentInputType = InputType.SwipeJoystick;
+	public  InputType 				currentInputType;
 	
 	private Vector2 				_inputPosition; 
 	
@@ -118,6 +118,7 @@ public class Input_Manager : MonoBehaviour {
 	
 	public void Update()
 	{
+		CheckForController();
 		
 		if(!firstInput)
 		{

@@ -76,6 +76,10 @@ public class MainMenu_Resolution_Button : MonoBehaviour
                 allowInput = true;
             }
         }
+        else
+        {
+            allowInput = true;
+        }
     }
     
     public void Left()

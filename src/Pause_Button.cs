@@ -37,8 +37,9 @@ public class Pause_Button : MonoBehaviour {
 
     public void Update()
     {
-        // Controller button for pause
-        if (Input.GetButtonDown("Menu"))
+        // Controller button for pause. A frame that began paused has no delta time: then Play_Button
+        // reads Menu, so one press does not resume and pause again
+        if (Input.GetButtonDown("Menu") && Time.deltaTime > 0f)
         {
             TogglePause();
         }
@@ -87,6 +88,7 @@ public class Pause_Button : MonoBehaviour {
 			// Show pause menu UI
 			NGUITools.SetActive(PausePanel, true);
             NGUITools.SetActive(CloseButtonPanel, true);
+            ControllerSelectionManager.instance.enabled = true;
 		}
 		else
 		{
@@ -94,7 +96,7 @@ public class Pause_Button : MonoBehaviour {
 			GM.paused = false;
 			Character_Selector.selectAllowed = true;
 			Time.timeScale = 1.0f;
-            ControllerSelectionManager.instance.Deselect();
+            ControllerSelectionManager.instance.enabled = false;
 
 			// Hide pause menu UI
             NGUITools.SetActive(PausePanel, false);

@@ -47,6 +47,8 @@ namespace UnityEngine
 		public static void SetAxis(string name, float value) { Input.axes[name] = value; }
 		public static void SetMouse(Vector3 screenPosition, bool down) { Input.mousePosition = screenPosition; Input.mouse = down; }
 		public static void SetTouches(params Touch[] touches) { Input.touches = touches; }
+		/// <summary>The controllers plugged in, as Input.GetJoystickNames reports them.</summary>
+		public static void SetJoysticks(params string[] names) { Input.joysticks = names; }
 		/// <summary>What NGUI's UICamera does for the collider under the pointer: button 0 goes up this frame and the object gets OnClick.</summary>
 		public static void Click(GameObject go)
 		{

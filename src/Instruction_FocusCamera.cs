@@ -16,9 +16,8 @@ public class Instruction_FocusCamera : MonoBehaviour {
 		Vector3 targetPos = target.position;
 		// Z is flattened to 0, so the camera rig is assumed to stay at zero depth.
 		targetPos.z = 0f;
-		// FocusTweenEnd is called by name when the tween ends and is sent to the camera object,
-		// not to this one.
-		iTween.MoveTo(camFollow.gameObject, iTween.Hash("position",targetPos,"easeType","easeOutCubic","time",duration,"oncomplete","FocusTweenEnd"));
+		// FocusTweenEnd is called by name on this object when the camera's tween ends.
+		iTween.MoveTo(camFollow.gameObject, iTween.Hash("position",targetPos,"easeType","easeOutCubic","time",duration,"oncomplete","FocusTweenEnd","oncompletetarget",gameObject));
 	}
 	
 	public void FocusTweenEnd()

@@ -90,7 +90,8 @@ public static class LevelScene
 		var key = P("Key"); Box(key, 100f, 100f); key.AddComponent<Key_Behavior>(); Reg(key);
 		var wisp = P("Wisp"); Box(wisp, 100f, 100f); wisp.AddComponent<Wisp_Behavior>().wispCollectPrefab = particle; Reg(wisp);
 		var item = P("ChestItem"); Sprite(item); var ci = item.AddComponent<ChestItem_Behavior>(); Reg(item);
-		var chest = P("Chest"); var cb = Lock<Chest_Behavior>(chest, "chest_locked"); cb.goldPrefab = gold; cb.chestItemPrefab = ci; Reg(chest);
+		var chest = P("Chest"); var cb = Lock<Chest_Behavior>(chest, "chest_locked"); cb.goldPrefab = gold; cb.chestItemPrefab = ci;
+		Box(Obj("button", chest.transform), 100f, 100f).gameObject.AddComponent<Key_Bubble_Button>().keyBubble = cb; Reg(chest);	// its click button (issue 9)
 		var gate = P("Gate", null, "Wall"); Box(gate, Cell, Cell, false); Lock<Gate_Behavior>(gate, "gate_locked").gateObject = gate; Reg(gate);
 		foreach (string n in new[] { "CagedVillager", "CagedDirk" })
 		{

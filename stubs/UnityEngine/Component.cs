@@ -59,6 +59,8 @@ namespace UnityEngine
 			}
 		}
 		internal bool Live { get { return !destroyed && go.activeInHierarchy; } }
+		// A clone keeps the original's enabled state.
+		internal override void CopyFrom(Component src, Func<object, object> map) { base.CopyFrom(src, map); isEnabled = ((Behaviour)src).isEnabled; }
 	}
 
 	public class MonoBehaviour : Behaviour

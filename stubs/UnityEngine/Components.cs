@@ -16,7 +16,6 @@ namespace UnityEngine
 	/// <summary>Art is not here: a loaded clip, texture, sprite or material is a blank placeholder named after its file.</summary>
 	public class AudioClip : Object { public float length; }
 	public class Texture : Object { }
-	public class Texture2D : Texture { }
 	public class Sprite : Object { }
 	public class Material : Object { public int renderQueue = 2000; }
 
@@ -33,7 +32,6 @@ namespace UnityEngine
 	{
 		public bool orthographic = true;
 		public float orthographicSize = 5f;
-		public float depth;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 		public static Camera main { get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); } }
 		public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray(); } }
@@ -108,15 +106,12 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f, pitch = 1f, time;
-		public bool loop, mute, playOnAwake;
+		public float volume = 1f, time;
+		public bool loop;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = clip != null; time = 0f; }
 		public void Stop() { isPlaying = false; time = 0f; }
 		public void Pause() { isPlaying = false; }
-		/// <summary>One-shot clips are not mixed here: the call is recorded as the last one-shot.</summary>
-		public void PlayOneShot(AudioClip c, float volumeScale = 1f) { lastOneShot = c; }
-		[NonSerialized] public AudioClip lastOneShot;
 		void Update()
 		{
 			if (!isPlaying) return;

@@ -25,7 +25,7 @@ namespace UnityEngine
 		static GameObject clicked;
 		internal static Dictionary<string, int> levelIndex = new Dictionary<string, int>();
 
-		class Timer { public Component owner; public string method; public Action action; public float time, repeat; }
+		class Timer { public Component owner; public string method; public Action action; public float time; }
 
 		// ---- host API ----
 		public static void Step(int frames = 1) { for (int i = 0; i < frames; i++) Frame(); }
@@ -77,7 +77,7 @@ namespace UnityEngine
 			foreach (Timer t in timers.Where(t => t.action == null && t.time <= Time.time).ToList())
 			{
 				if (t.owner == null || !((Behaviour)t.owner).Live) { timers.Remove(t); continue; }
-				if (t.repeat >= 0f) t.time += Mathf.Max(t.repeat, 0.0001f); else timers.Remove(t);
+				timers.Remove(t);
 				Invoke(t.owner, t.method, null, false);
 			}
 			CallAll("LateUpdate");
@@ -397,12 +397,10 @@ namespace UnityEngine
 		{
 			foreach (Coroutine c in coroutines.Where(c => c.owner == (object)owner && which(c)).ToList()) { c.done = true; coroutines.Remove(c); }
 		}
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
 		{
-			timers.Add(new Timer { owner = owner, method = method, time = Time.time + time, repeat = repeat });
+			timers.Add(new Timer { owner = owner, method = method, time = Time.time + time });
 		}
-		internal static void CancelInvoke(MonoBehaviour owner, string method) { timers.RemoveAll(t => t.owner == (object)owner && (method == null || t.method == method)); }
-		internal static bool IsInvoking(MonoBehaviour owner, string method) { return timers.Any(t => t.owner == (object)owner && (method == null || t.method == method)); }
 		internal static void Later(float seconds, Action action) { timers.Add(new Timer { action = action, time = Time.time + seconds }); }
 
 		static void Guard(Action a)

@@ -72,26 +72,14 @@ namespace UnityEngine
 
 	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public class RequireComponent : Attribute { public RequireComponent(Type t) { } }
-	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string s) { } }
-	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
 
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 	public enum Space { World, Self }
-	public enum HideFlags { None, HideInHierarchy, DontSave }
 
 	public static class Debug
 	{
 		public static void Log(object message) { Engine.Print("Log", message); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogWarning(object message) { Engine.Print("Warning", message); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Engine.Print("Error", message); }
-		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogException(Exception e) { Engine.Print("Exception", e); }
-		public static void DrawLine(Vector3 a, Vector3 b) { }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-		public static void DrawRay(Vector3 a, Vector3 b) { }
-		public static void DrawRay(Vector3 a, Vector3 b, Color c) { }
 	}
 }

@@ -58,7 +58,7 @@ namespace UnityEngine
 	}
 	public class Rigidbody : Component
 	{
-		public bool isKinematic, useGravity = true;
+		public bool isKinematic;
 		public Vector3 velocity;
 		public void MovePosition(Vector3 position) { transform.position = position; }
 		/// <summary>Sweeps the bounds of this body's solid colliders along direction against other solid colliders (triggers are passed through).</summary>

@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		public const float frameStep = 1f / 60f;
 		public static float timeScale = 1f;
-		public static float time, deltaTime, unscaledTime, unscaledDeltaTime, realtimeSinceStartup, timeSinceLevelLoad, fixedTime;
+		public static float time, deltaTime, unscaledDeltaTime, realtimeSinceStartup, timeSinceLevelLoad;
 		public static int frameCount;
 		public static float fixedDeltaTime { get { return frameStep * timeScale; } }
 		internal static void Advance()
@@ -18,18 +18,15 @@ namespace UnityEngine
 			frameCount++;
 			deltaTime = frameStep * timeScale;
 			unscaledDeltaTime = frameStep;
-			time += deltaTime; fixedTime = time; timeSinceLevelLoad += deltaTime;
-			unscaledTime += frameStep; realtimeSinceStartup += frameStep;
+			time += deltaTime; timeSinceLevelLoad += deltaTime;
+			realtimeSinceStartup += frameStep;
 		}
-		internal static void Reset() { timeScale = 1f; time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = timeSinceLevelLoad = fixedTime = 0f; frameCount = 0; }
+		internal static void Reset() { timeScale = 1f; time = deltaTime = unscaledDeltaTime = realtimeSinceStartup = timeSinceLevelLoad = 0f; frameCount = 0; }
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
-		public int fingerId;
-		public Vector2 position, deltaPosition;
-		public TouchPhase phase;
+		public Vector2 position;
 	}
 
 	public static class Input
@@ -44,9 +41,7 @@ namespace UnityEngine
 		static bool Get(Dictionary<string, bool> d, string n) { bool b; return d.TryGetValue(n, out b) && b; }
 		public static bool GetButton(string name) { return Get(buttons, name); }
 		public static bool GetButtonDown(string name) { return Get(buttons, name) && !Get(prevButtons, name); }
-		public static bool GetButtonUp(string name) { return !Get(buttons, name) && Get(prevButtons, name); }
 		public static float GetAxisRaw(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
-		public static float GetAxis(string name) { return GetAxisRaw(name); }
 		public static bool GetMouseButton(int button) { return button == 0 && mouseThisFrame; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseThisFrame && !prevMouseThisFrame; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && !mouseThisFrame && prevMouseThisFrame; }
@@ -162,7 +157,7 @@ namespace UnityEngine
 				return new TextAsset(File.ReadAllBytes(file)) { name = System.IO.Path.GetFileNameWithoutExtension(file) };
 			string leaf = path.Substring(path.LastIndexOf('/') + 1);
 			if (type == typeof(Object) && audioFolders.Contains(path.Split('/')[0], StringComparer.OrdinalIgnoreCase)) type = typeof(AudioClip);
-			if (type == typeof(AudioClip) || type == typeof(Texture) || type == typeof(Texture2D) || type == typeof(Sprite) || type == typeof(Material))
+			if (type == typeof(AudioClip) || type == typeof(Texture) || type == typeof(Sprite) || type == typeof(Material))
 			{
 				Object art;
 				string key = type.Name + ":" + path.ToLowerInvariant();

@@ -69,7 +69,7 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(string method) { return StartCoroutine(method, null); }
 		public Coroutine StartCoroutine(string method, object value)
 		{
-			var routine = Engine.Invoke(this, method, value, true) as IEnumerator;
+			var routine = Engine.Invoke(this, method, value) as IEnumerator;
 			if (routine == null) { Debug.LogError("Coroutine '" + method + "' couldn't be started"); return null; }
 			return Engine.StartCoroutine(this, routine, method);
 		}

@@ -76,9 +76,8 @@ namespace UnityEngine
 			Resume(c => c.waitFor == null && c.resumeFrame <= Time.frameCount || c.waitFor is WaitForSeconds && c.resumeTime <= Time.time);
 			foreach (Timer t in timers.Where(t => t.action == null && t.time <= Time.time).ToList())
 			{
-				if (t.owner == null || !((Behaviour)t.owner).Live) { timers.Remove(t); continue; }
 				timers.Remove(t);
-				Invoke(t.owner, t.method, null, false);
+				if (t.owner != null && ((Behaviour)t.owner).Live) Invoke(t.owner, t.method, null);
 			}
 			CallAll("LateUpdate");
 			Resume(c => c.waitFor is WaitForEndOfFrame);
@@ -94,7 +93,7 @@ namespace UnityEngine
 			{
 				if (b.started || !b.enabled || !b.Live) continue;
 				b.started = true;
-				object r = Invoke(b, "Start", null, true);
+				object r = Invoke(b, "Start", null);
 				if (r is IEnumerator e && b is MonoBehaviour m) StartCoroutine(m, e, null);
 			}
 		}
@@ -110,7 +109,7 @@ namespace UnityEngine
 		static void CallAll(string method)
 		{
 			foreach (Behaviour b in Behaviours().ToList())
-				if (b.started && b.enabled && b.Live && Find(b.GetType(), method) != null) Invoke(b, method, null, false);
+				if (b.started && b.enabled && b.Live && Find(b.GetType(), method) != null) Invoke(b, method, null);
 		}
 
 		// ---- scenes ----
@@ -192,12 +191,13 @@ namespace UnityEngine
 			else o.destroyed = true;
 		}
 
-		internal static Component[] TypedArray(IEnumerable<Component> items, Type type)
+		/// <summary>The items as an array of the asked type, as Unity's queries return them.</summary>
+		internal static Array TypedArray(IEnumerable<Object> items, Type type)
 		{
 			var list = items.ToList();
 			Array arr = Array.CreateInstance(type, list.Count);
 			for (int i = 0; i < list.Count; i++) arr.SetValue(list[i], i);
-			return (Component[])arr;
+			return arr;
 		}
 
 		// ---- Instantiate ----
@@ -205,7 +205,7 @@ namespace UnityEngine
 		{
 			if ((object)original == null || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-			if (src == null) { Object copy = (Object)original.GetType().GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null); copy.name = original.name; return copy; }
+			if (src == null) { Object copy = (Object)ShallowCopy(original); copy.name = original.name; return copy; }
 			var map = new Dictionary<Object, Object>();
 			var made = new List<GameObject>();
 			GameObject root = CloneTree(src, null, map, made);
@@ -257,6 +257,7 @@ namespace UnityEngine
 				}
 			}
 		}
+		static object ShallowCopy(object v) { return v.GetType().GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null); }
 		static bool Serializable(Type t)
 		{
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
@@ -289,7 +290,7 @@ namespace UnityEngine
 			}
 			if (v.GetType().IsSerializable && !(v is Delegate) && v.GetType().Namespace != "System")
 			{
-				object n = v.GetType().GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(v, null);
+				object n = ShallowCopy(v);
 				foreach (FieldInfo f in v.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 					f.SetValue(n, DeepCopy(f.GetValue(v), map));
 				return n;
@@ -313,7 +314,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Calls the named method on the component, if it has one; returns what it returned.</summary>
-		internal static object Invoke(Component c, string name, object value, bool wantResult)
+		internal static object Invoke(Component c, string name, object value)
 		{
 			MethodInfo[] ms = Find(c.GetType(), name);
 			if (ms == null) return null;
@@ -334,7 +335,7 @@ namespace UnityEngine
 			if (t.IsInstanceOfType(v)) return v;
 			try { return Convert.ChangeType(v, t); } catch { return t.IsValueType ? Activator.CreateInstance(t) : null; }
 		}
-		internal static void Call(Component c, string name) { Invoke(c, name, null, false); }
+		internal static void Call(Component c, string name) { Invoke(c, name, null); }
 
 		/// <summary>SendMessage: every component of an active object that has the method gets it; coroutines start.</summary>
 		internal static bool Send(GameObject go, string name, object value)
@@ -345,7 +346,7 @@ namespace UnityEngine
 			{
 				if (c.destroyed || Find(c.GetType(), name) == null) continue;
 				got = true;
-				object r = Invoke(c, name, value, true);
+				object r = Invoke(c, name, value);
 				if (r is IEnumerator e && c is MonoBehaviour m) StartCoroutine(m, e, name);
 			}
 			return got;

@@ -59,7 +59,7 @@ namespace UnityEngine
 		}
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
 		public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed); }
-		public Component[] GetComponents(Type type) { return Engine.TypedArray(components.Where(c => type.IsInstanceOfType(c) && !c.destroyed), type); }
+		public Component[] GetComponents(Type type) { return (Component[])Engine.TypedArray(components.Where(c => type.IsInstanceOfType(c) && !c.destroyed), type); }
 		public T[] GetComponents<T>() where T : Component { return (T[])GetComponents(typeof(T)); }
 
 		public Component GetComponentInChildren(Type type) { return GetComponentsInChildren(type, false).FirstOrDefault(); }
@@ -67,15 +67,15 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
 		{
 			var list = new List<Component>();
-			Collect(this, type, includeInactive, list, true);
-			return Engine.TypedArray(list, type);
+			Collect(this, type, includeInactive, list);
+			return (Component[])Engine.TypedArray(list, type);
 		}
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component { return (T[])GetComponentsInChildren(typeof(T), includeInactive); }
-		static void Collect(GameObject go, Type type, bool inactive, List<Component> list, bool self)
+		static void Collect(GameObject go, Type type, bool inactive, List<Component> list)
 		{
 			if (!inactive && !go.ActiveChain()) return;
 			foreach (Component c in go.components) if (type.IsInstanceOfType(c) && !c.destroyed) list.Add(c);
-			foreach (Transform child in go.transform.children.ToArray()) Collect(child.gameObject, type, inactive, list, false);
+			foreach (Transform child in go.transform.children.ToArray()) Collect(child.gameObject, type, inactive, list);
 		}
 		// Active by its own flags up the chain: a prefab template counts here, as Unity's assets do.
 		internal bool ActiveChain() { return !destroyed && selfActive && (transform.parent == null || transform.parent.gameObject.ActiveChain()); }

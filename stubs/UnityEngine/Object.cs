@@ -64,9 +64,7 @@ namespace UnityEngine
 				foreach (Component c in go.components)
 					if (type.IsInstanceOfType(c) && !c.destroyed) found.Add(c);
 			}
-			Array arr = Array.CreateInstance(type, found.Count);
-			for (int i = 0; i < found.Count; i++) arr.SetValue(found[i], i);
-			return (Object[])arr;
+			return (Object[])Engine.TypedArray(found, type);
 		}
 	}
 

@@ -243,6 +243,27 @@ public class LevelTests
 		NoExceptions();
 	}
 
+	// Issue 14: each played from its zone map with a friend for each affinity, walking to the cake or Prizzy's winning dialog.
+	[Fact]
+	public void LevelsThatHadNoMapBuildSpawnThePartyAndEndWithTheirUnlocks()
+	{
+		Vector3[] spawns = { At(1, 3), At(1, 1), At(1, 5), At(3, 5) };
+		foreach (var (id, zone, next) in new[] { ("codger_encounter", "nogport_meadows", ""), ("2_1_1", "powder_peaks", "biff_continued"),
+			("3_1_1", "apricot_acres", "3_1_5"), ("4_1_1", "deadlands", "prizzy_encounter"), ("prizzy_encounter", "deadlands", "4_1_7") })
+		{
+			SGLevel level = GM.SG.GetLevel(id);
+			Assert.False(next != "" && GM.SG.GetLevel(next).unlocked);
+			if (zone != "nogport_meadows") { Engine.Scenes[zone] = Zone; Application.LoadLevel(zone); Engine.Step(); }
+			Begin(id, new[] { "Groggnar", "Biff", "Terrance" }.Take(level.characters.Count).ToArray());
+			Assert.Equal(spawns.Take(level.characters.Count + 1).Select(p => (Vector2)p), Character_Selector.characters.Where(c => c != null).Select(c => (Vector2)c.transform.position));
+			WalkTo(At(5, 3), 0f);
+			for (int i = 0; i < 600 && Application.loadedLevelName != zone; i++) { if (DialogPanel.instance != null && !DialogPanel.instance.hidden) Press("Action"); else Engine.Step(); }
+			Assert.True(Application.loadedLevelName == zone && (level.challengesMask & 1) == 1 && (next == "" || GM.SG.GetLevel(next).unlocked), id);
+		}
+		Assert.True(GM.SG.CheckEventTriggered("prizzy_found"));
+		NoExceptions();
+	}
+
 	[Fact]
 	public void PresentLevelGivesItsPresentsOnceAndItsChestTheItem()
 	{

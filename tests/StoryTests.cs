@@ -189,6 +189,20 @@ public class StoryTests
 	}
 
 	[Fact]
+	public void FinalCutsceneFromTheDeadlandsMapSpawnsNikoOnItsMapAndEndsTheGame()
+	{
+		StoryPrefabs(); Engine.Scenes["cutscene"] = CutsceneScene; Engine.Scenes["deadlands"] = Zone;
+		Application.LoadLevel("deadlands"); Engine.Step();
+		PlayCutscene("final");
+		for (int i = 0; i < 300 && D.hidden; i++) Engine.Step();
+		Engine.Run(0.5f);
+		Assert.True((Vector2)GameObject.Find("Niko_Normal").transform.position == new Vector2(-Cell, Cell) && D.dialogText.text.StartsWith("We got"));
+		for (int i = 0; i < 600 && Application.loadedLevelName != "deadlands"; i++) { if (D != null && !D.hidden) Press("Action"); else Engine.Step(); }
+		Assert.True(Application.loadedLevelName == "deadlands" && GM.SG.CheckEventTriggered("game_end") && GM.SG.GetCreateAchievement("ach_not_invited").unlocked);
+		NoExceptions();
+	}
+
+	[Fact]
 	public void MenuTwiceOrTheSkipButtonAppliesTheDialogsAndEndsTheCutscene()
 	{
 		PlayCutscene("groggnar_intro");

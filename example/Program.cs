@@ -1,5 +1,6 @@
 // The host's part for the first scene: builds main_menu as the scene holds it, loads it, clicks Play
-// like a player, and prints the scene the game loads and the progress it holds.
+// like a player, and prints the Play label in the loaded language, the scene the game loads and the
+// progress it holds.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -7,10 +8,14 @@ using UnityEngine;
 Engine.Quiet = false;
 bool saved = PlayerPrefs.HasKey("SaveData");
 GameObject play = null;
+UILabel label = null;
 Engine.Scenes["main_menu"] = () =>
 {
-	var loc = new GameObject("Localization").AddComponent<Localization>();
-	loc.languages = new[] { Resources.Load<TextAsset>("Localization/English"), Resources.Load<TextAsset>("Localization/French") };
+	// A scene wakes its objects with their fields set: inactive, fields, then active.
+	var loc = new GameObject("Localization");
+	loc.SetActive(false);
+	loc.AddComponent<Localization>().languages = new[] { Resources.Load<TextAsset>("Localization/English"), Resources.Load<TextAsset>("Localization/French") };
+	loc.SetActive(true);
 	var title = new GameObject("Title Screen");
 	title.AddComponent<SpriteRenderer>();
 	title.AddComponent<MainMenu_TitleScreen>();
@@ -19,11 +24,14 @@ Engine.Scenes["main_menu"] = () =>
 	play = new GameObject("Play");
 	play.AddComponent<BoxCollider>();
 	play.AddComponent<MainMenu_Play>();
+	label = new GameObject("Label").AddComponent<UILabel>();
+	label.transform.parent = play.transform;
+	label.gameObject.AddComponent<UILocalize>().key = "ui_play";
 };
 Application.LoadLevel("main_menu");
 Engine.Step(60);
 Console.WriteLine("main_menu: title " + GameObject.Find("Title Screen").GetComponent<SpriteRenderer>().sprite.name
-	+ ", music " + MusicManager.currentMusicName + "; " + (saved ? "saved game from " + PlayerPrefs.Path : "new game"));
+	+ ", music " + MusicManager.currentMusicName + ", Play label \"" + label.text + "\"; " + (saved ? "saved game from " + PlayerPrefs.Path : "new game"));
 Engine.Click(play);
 Engine.Step(60);
 Console.WriteLine("scene: " + Application.loadedLevelName);

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using PlayHaven;
 using UnityEngine;
 using Xunit;
 
@@ -108,10 +109,12 @@ public class MenuTests : IDisposable
 	{
 		Func<string> play = () =>
 		{
-			Scene("main_menu", () => Add<MainMenu_Play>("Play"));
+			PlayHavenManager ads = null;
+			Scene("main_menu", () => { Add<MainMenu_Play>("Play"); ads = Add<PlayHavenManager>("PlayHavenManager"); });
 			Assert.False(Screen.fullScreen);
 			Click("Play");
 			Assert.True(Screen.fullScreen);
+			Assert.Equal(new[] { "game_play" }, ads.placements);
 			return Application.loadedLevelName;
 		};
 		Assert.Equal("niko_house", play());
@@ -380,8 +383,11 @@ public class MenuTests : IDisposable
 			Add<MainMenu_URL_Button>("News").URL = "http://example.com/news";
 			Add<MainMenu_MoreGames_Button>("MoreGames").AmazonBuild = true;
 			Add<MainMenu_MoreGames_Button>("MoreGamesAds");
+			Add<PlayHavenManager>("PlayHavenManager");
 		});
 		foreach (string b in new[] { "Facebook", "Rate", "News", "MoreGames", "MoreGamesAds" }) Click(b);
+		GM.IM.SendMessage("OnApplicationPause", false);	// what Unity sends when the app comes back
+		Assert.Equal(new[] { "game_moregames", "game_resume" }, PlayHavenManager.Instance.placements);
 		Assert.Equal(new[] { "fb://page/examplegamepage", "http://facebook.com/examplegamepage", "market://details?id=com.BraroNix.MAMBC",
 			"http://example.com/news", "amzn://apps/android?s=Example%20Publisher&node=2350149011" }, Application.Requests.Select(r => r.Substring(8)));
 	}

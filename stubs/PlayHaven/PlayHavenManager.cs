@@ -1,13 +1,21 @@
-// Stands in for the PlayHaven ad SDK: there is no ad service here, so Instance stays null.
+// Stands in for the PlayHaven ad SDK's manager: a scene component that is Instance once it wakes.
+// There is no ad service here, so ContentRequest shows no content; it keeps the placements asked
+// for, so a caller's request can be seen.
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace PlayHaven
 {
 	public class PlayHavenManager : MonoBehaviour
 	{
-		public static PlayHavenManager Instance { get { return null; } }
+		public static PlayHavenManager Instance { get; private set; }
 
-		/// <summary>No content is ever shown; the request id is 0.</summary>
-		public int ContentRequest(string placement) { return 0; }
+		/// <summary>The placements asked for, in order.</summary>
+		public readonly List<string> placements = new List<string>();
+
+		void Awake() { Instance = this; }
+
+		/// <summary>Shows no content (there is no ad service); keeps the placement and returns its request id.</summary>
+		public int ContentRequest(string placement) { placements.Add(placement); return placements.Count; }
 	}
 }

@@ -15,6 +15,7 @@ public class Costumes_Section : Items_Section {
 
     public override void SelectItemButton(Item_Button itemButton, bool resetPos)
     {
+        if (!selectionAllowed) return;
         base.SelectItemButton(itemButton, resetPos);
         // A costume id has the form "<name>_outfit", so the part before the first underscore is
         // the costume name that gets stored.

@@ -603,7 +603,8 @@ public class MenuTests : IDisposable
 		Niko();
 		Press("Menu");
 		Assert.Equal("Equipped", costumes.equipLabel.text);
-		Engine.Click(costumes.itemsDragPanel.GetComponentsInChildren<Item_Button>().First(b => b.item.id == "gnome_outfit").gameObject);
+		Action<string> pick = id => Engine.Click(costumes.itemsDragPanel.GetComponentsInChildren<Item_Button>().First(b => b.item.id == id).gameObject);
+		pick("gnome_outfit");
 		Assert.Equal("Equip", costumes.equipLabel.text);
 		Click("EquipButton");
 		Assert.True(confirm.activeSelf);
@@ -613,6 +614,8 @@ public class MenuTests : IDisposable
 		Assert.True(Pause_Menu.switchingAllowed && Items_Section.selectionAllowed);
 		Assert.Equal("normal", GM.SG.SelectedCostumeList["Niko"]);
 		Click("EquipButton");
+		pick("normal_outfit");	// selection is locked while the confirm is open
+		Assert.Equal("Equip", costumes.equipLabel.text);
 		var before = pause;
 		Click("Yes");
 		Assert.Equal("gnome", GM.SG.SelectedCostumeList["Niko"]);

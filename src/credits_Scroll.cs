@@ -42,7 +42,7 @@ public class Credits_Scroll : MonoBehaviour
 			scrolling = true;
 			PauseScroll();
 		}
-		else if (paused && scrolling)
+		else if (paused && scrolling && dp.currentMomentum == Vector3.zero)
 		{
 			scrolling = false;
 			ResumeScroll();

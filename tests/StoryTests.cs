@@ -307,6 +307,11 @@ public class StoryTests
 		Transform content = GameObject.Find("Credits/Content").transform;
 		Engine.Run(10f);
 		Assert.InRange(content.localPosition.y, 990f, 1010f);
+		var drag = GameObject.Find("Credits").GetComponent<UIDraggablePanel>();
+		drag.currentMomentum = Vector3.up;	// a 2 s drag pauses the scroll; it resumes when the momentum is zero
+		Engine.Run(2f);
+		Assert.InRange(content.localPosition.y, 990f, 1010f);
+		drag.currentMomentum = Vector3.zero;
 		Assert.InRange(UntilMenu(), 179f, 181f);
 		Application.LoadLevel("credits");
 		Assert.InRange(UntilMenu(() => { Engine.Run(2f); Press("Back"); }), 2.9f, 3.1f);

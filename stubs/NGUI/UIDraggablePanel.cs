@@ -7,7 +7,7 @@ public class UIDraggablePanel : MonoBehaviour
 	public Vector3 scale = new Vector3(0f, 1f, 0f);
 	public float scrollWheelFactor = 100f;
 	public Vector2 relativePositionOnReset = Vector2.zero;
-	/// <summary>Drag momentum; stays zero as nothing drags the panel here.</summary>
+	/// <summary>Drag momentum; nothing drags the panel here, so it stays zero unless the host sets it as a drag would.</summary>
 	public Vector3 currentMomentum = Vector3.zero;
 
 	public UIPanel panel { get { return GetComponent<UIPanel>(); } }

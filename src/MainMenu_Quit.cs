@@ -29,6 +29,13 @@ public class MainMenu_Quit : MonoBehaviour
                 SendMessage("OnClick");
             }
         }
+        // With a controller, the first stick or Action input turns controller selection on.
+        if (Input_Manager.controllerPresent && !ControllerSelectionManager.instance.enabled &&
+            (Input.GetAxisRaw("Horizontal") != 0 || Input.GetAxisRaw("Vertical") != 0 || Input.GetButtonDown("Action")))
+        {
+            ControllerSelectionManager.arrowBasedSelection = true;
+            ControllerSelectionManager.instance.enabled = true;
+        }
     }
 
     public void OnClick()

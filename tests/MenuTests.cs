@@ -374,6 +374,32 @@ public class MenuTests : IDisposable
 	}
 
 	[Fact]
+	public void WithAControllerTheFirstStickMoveTurnsTheMainMenuSelectionOn()
+	{
+		Engine.SetJoysticks("Pad");
+		GameObject confirm = null;
+		ControllerSelection play = null, no = null;
+		Scene("main_menu", () =>
+		{
+			Manager().currentSelection = play = Add<ControllerSelection>("Play Button");
+			var quit = Add<MainMenu_Quit>("Quit Button");
+			play.down = Add<ControllerSelection>(quit.gameObject);
+			quit.confirmPanel = confirm = Go("QuitConfirm", null, false);
+			quit.noButtonSelection = no = Add<ControllerSelection>("No Button", confirm);
+		});
+		var manager = ControllerSelectionManager.instance;
+		Action down = () => { Engine.SetAxis("Vertical", -1f); Engine.Step(); Engine.SetAxis("Vertical", 0f); Engine.Step(); };
+		Engine.Run(1f);	// the menu is up a moment before the player moves
+		down();
+		Assert.True(manager.enabled);
+		Assert.Same(play, manager.currentSelection);
+		down();
+		Press("Action");
+		Assert.True(confirm.activeSelf);
+		Assert.Same(no, manager.currentSelection);
+	}
+
+	[Fact]
 	public void LinkButtonsOpenTheAddressesTheyHold()
 	{
 		Scene("main_menu", () =>

@@ -435,13 +435,15 @@ public class StoryTests
 		var tut = Object.FindObjectOfType<Tutorial_UI>();
 		Assert.True(tut.stage == 20 && !tut.draw.activeSelf && !tut.doubleTap.activeSelf);
 		Transform block = GameObject.Find("Block_0000").transform;
-		WalkTo(block.position - new Vector3(Cell, 0f, 0f));
+		WalkTo(block.position + new Vector3(Cell, 0f, 0f));
 		Assert.True(tut.stage == 21 && tut.doubleTap.activeSelf);
 		Vector3 b = Camera.main.WorldToScreenPoint(block.position);
-		Engine.SetMouse(b, true); Engine.Step(); Engine.SetMouse(b, false); Engine.Step();
+		Engine.SetMouse(b, true); Engine.Step(); Engine.SetMouse(b, false); Engine.Run(1f);
 		Assert.True(tut.stage == 22 && tut.draw.activeSelf && !tut.doubleTap.activeSelf && tut.draw.animation.IsPlaying("TutBlock"));
-		Engine.Step();
-		Assert.True(tut.stage == 0 && !tut.draw.activeSelf);
+		Vector3 from = Selected.transform.position;
+		for (int i = 0; i <= 10; i++) { Engine.SetMouse(Camera.main.WorldToScreenPoint(from + new Vector3(15f * i, 0f, 0f)), true); Engine.Step(); }
+		Engine.SetMouse(Camera.main.WorldToScreenPoint(from + new Vector3(150f, 0f, 0f)), false); Engine.Run(1f);
+		Assert.True(tut.stage == 0 && !tut.draw.activeSelf && block.position.x > -408f);
 		NoExceptions();
 	}
 

@@ -265,6 +265,21 @@ public class LevelTests
 	}
 
 	[Fact]
+	public void EveryLevelOfTheZonesEndsAtItsCakeOrExitAndUnlocksItsNextLevels()
+	{
+		foreach (var (id, end) in new[] { ("2_1_7", At(1, 3)), ("3_1_5", At(3, 1)), ("1_0_4", At(6, 4)), ("4_1_7", At(6, 2)), ("4_2_3", At(2, 1)) })
+		{
+			PowerScene.Begin(id);
+			WalkTo(end, 3f);
+			SGLevel level = GM.SG.GetLevel(id);
+			Assert.True(level.played == 1 && (level.challengesMask & 1) == 1 && level.nextLevels.All(n => GM.SG.GetLevel(n).unlocked), id);
+			Assert.Equal(id == "4_2_3" ? "cutscene" : "nogport_meadows", Application.loadedLevelName);
+		}
+		Assert.Equal("final", Cutscene_Manager.cutsceneID);
+		NoExceptions();
+	}
+
+	[Fact]
 	public void PresentLevelGivesItsPresentsOnceAndItsChestTheItem()
 	{
 		Begin("1_2_5");

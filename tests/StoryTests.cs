@@ -132,8 +132,8 @@ public class StoryTests
 	}
 
 	// Job 3
-	/// <summary>The "cutscene" scene: camera, UI placeholder, bush and dust, Cutscene_Manager (its UI prefab: dialog box, transition,
-	/// loading icon, skip button; Groggnar to spawn) and Generate_Level.</summary>
+	/// <summary>The "cutscene" scene (and niko_house): camera, Scene_Manager, UI placeholder, bush and dust, Cutscene_Manager (its UI
+	/// prefab: dialog box, transition, loading icon, skip button; Groggnar to spawn) and Generate_Level.</summary>
 	static void CutsceneScene()
 	{
 		if (!Engine.Prefabs.ContainsKey("UI Cutscene (2D)"))
@@ -144,6 +144,7 @@ public class StoryTests
 			Reg(cam.parent.gameObject);
 		}
 		Sprite(Obj("BG shader overlay", Rig()));
+		Obj("Scene_Manager").AddComponent<Scene_Manager>().CharacterPrefabs = new string[4];
 		Obj("UI Root (2D)");
 		Obj("Bush").AddComponent<Animation>().AddClip(new AnimationClip { length = 20f }, "Shake");
 		Obj("Dust").AddComponent<ParticleSystem>().Play();
@@ -239,9 +240,10 @@ public class StoryTests
 	}
 
 	[Fact]
-	public void IntroTypesAndFadesEachLineThenLoadsNikoHouse()
+	public void IntroTypesAndFadesEachLineThenNikoHousePlaysItsCutscene()
 	{
 		UILabel label = null;
+		Prefabs(); Engine.Scenes["niko_house"] = CutsceneScene;
 		Engine.Scenes["intro"] = () => label = Typer<MainIntro_Done>("intro_1\nintro_2");
 		Application.LoadLevel("intro"); Engine.Step();
 		Assert.Equal("", label.text);
@@ -255,6 +257,14 @@ public class StoryTests
 		Assert.True(label.text.StartsWith("Naps") && label.alpha == 1f);
 		Engine.Run(3f);
 		Assert.True(Application.loadedLevelName == "niko_house" && Cutscene_Manager.cutsceneID == "niko_house");
+		for (int i = 0; i < 300 && D.hidden; i++) Engine.Step();
+		GameObject niko = GameObject.Find("Niko_Normal");
+		Assert.True(niko && (Vector2)niko.transform.position == (Vector2)At(3, 2) && D.dialogText.text.StartsWith("Mmm"));
+		Engine.Run(2f); Next(false, 2f); Next();
+		for (int i = 0; i < 600 && !D.dialogText.text.StartsWith("The"); i++) Engine.Step();
+		Assert.True(Vector2.Distance(niko.transform.position, Loc("exit").position) < 1f && D.dialogText.text.StartsWith("The"));
+		Engine.Run(2f); Next(false, 3f);
+		Assert.True(Application.loadedLevelName == "Village" && GM.SG.GetLevel("niko_house").played == 1 && GM.SG.CheckEventTriggered("intro_done"));
 		NoExceptions();
 	}
 

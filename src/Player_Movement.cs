@@ -448,7 +448,8 @@ public class Player_Movement : Character {
 		if(state == STATE_DEAD)
 			return;
 		
-		Action_Button.Deactivate();
+		if(Character_Selector.selectedCharacter == this)
+			Action_Button.Deactivate();
 		if(characterButton != null)
 			characterButton.Deactivate();
 		

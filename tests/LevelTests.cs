@@ -100,12 +100,12 @@ public class LevelTests
 	[Fact]
 	public void ChosenCharacterIsSelectedAndFollowedWhileTheOthersStandIdle()
 	{
-		Begin("1_1_11", "Groggnar", "Terrance");
+		Begin("2_2_1", "Groggnar", "Terrance");	// the companions start after Niko
 		Player_Movement[] c = Character_Selector.characters;
 		var follow = Camera.main.transform.parent.GetComponent<SimpleFollowTransform2d>();
-		Engine.Click(GameObject.Find("Button 2"));
-		Assert.True(Selected == c[1] && follow.followTransform == c[1].transform && c[0].state == Player_Movement.STATE_IDLE);
 		Engine.Click(GameObject.Find("Cycle Button"));
+		Assert.True(Selected == c[1] && follow.followTransform == c[1].transform && c[0].state == Player_Movement.STATE_IDLE);
+		Engine.Click(GameObject.Find("Button 3"));
 		Assert.Same(c[2], Selected);
 		Press("Char1");
 		Assert.Same(c[0], Selected);

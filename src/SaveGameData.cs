@@ -507,6 +507,8 @@ public class SaveGame
     {
         PlayerPrefs.DeleteKey("SaveData");
         PlayerPrefs.DeleteKey("Language");
+        foreach (string id in GetLevelIDs())
+            PlayerPrefs.DeleteKey(id + "_save");
         Load();
     }
 

@@ -299,7 +299,7 @@ public class LevelTests
 	static int DugCoins() { return Object.FindObjectsOfType<Gold_Behavior>().Count(g => g.goldID == -1); }
 
 	[Fact]
-	public void DigSpotGivesCoinsOnce()
+	public void DigSpotGivesCoinsOnceAGame()
 	{
 		Begin("1_1_11", "Terrance");
 		Press("Char2");
@@ -319,6 +319,13 @@ public class LevelTests
 		Press("Action");
 		Engine.Run(1f);
 		Assert.Equal(0, DugCoins());
+		GM.SG.Reset();	// a new game
+		Begin("1_1_11", "Terrance");
+		Press("Char2");
+		Random.seed = 1;
+		Press("Action");
+		Engine.Run(1f);
+		Assert.True(DugCoins() > 0);
 		NoExceptions();
 	}
 }

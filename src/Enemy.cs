@@ -343,7 +343,7 @@ public class Enemy : Character
 		RespawnOrDestroy();
 	}
 	
-	public void RespawnOrDestroy()
+	public virtual void RespawnOrDestroy()
 	{
 		if(Challenge_Manager.instance != null)
 		{

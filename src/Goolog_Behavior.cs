@@ -644,7 +644,7 @@ public class Goolog_Behavior : Enemy
         return false;
     }
 
-    public void RespawnOrDestroy()
+    public override void RespawnOrDestroy()
     {
         // Without a respawn the effect object is destroyed; otherwise it is only stopped so it can
         // play again.

@@ -207,6 +207,10 @@ public class PowerTests
 		Assert.True(goolog.state == Goolog_Behavior.STATE_WAIT_FOR_CHARGE && !goolog.zzz.particleSystem.isPlaying && goolog.transform.position.y < y);
 		WalkTo(At(2, 1), 0f);
 		Assert.Equal(Player_Movement.STATE_DEAD, Character_Selector.characters[0].state);
+		Begin("3_0_5");	// its Goolog respawns
+		(goolog = Find<Goolog_Behavior>()).SendMessage("Die");	// as the skull power sends it
+		Engine.Run(0.5f);
+		Assert.True(goolog.respawn && goolog.tag == "Untagged" && !goolog.zzz.particleSystem.isPlaying);
 		NoExceptions();
 	}
 

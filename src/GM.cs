@@ -204,11 +204,11 @@ public static class GM {
 		right
 	}
 	
-	// states compared with a character's state: any power active, and Niko holding a block
+	// states compared with a character's state: any power active, and walking (a drawn path)
 	public static class playerState
 	{
 		public const int sonar = Player_Movement.STATE_POWER_ACTIVE;
-		public const int blockPulling = Niko_Player_Movement.State.PUSHING;
+		public const int blockPulling = Player_Movement.STATE_MOVING;
 	}
 	
 	// level bound sampling function that makes sure character cannot leave the level

@@ -412,7 +412,7 @@ public class StoryTests
 		Assert.StartsWith("Nobody's home", D.dialogText.text);
 		Next();
 		WalkTo(At(3, 4)); Engine.Run(2f);
-		Assert.True(!bazooka && GM.SG.CheckEventTriggered("bazookaVillageStage1"));
+		Assert.True(!bazooka && GM.SG.CheckEventTriggered("bazookaVillageStage1") && !Object.FindObjectOfType<Tutorial_UI>().draw.activeSelf);
 		WalkTo(At(4, 2));
 		Assert.True(menu.enabled && GameObject.Find("Tab 2") && GameObject.Find("Play Button").GetComponent<ControllerSelection>().up.name == "Tab 1");
 		Assert.Null(Object.FindObjectOfType<Village_Altus_PauseMenu>());

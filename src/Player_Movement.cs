@@ -184,7 +184,8 @@ public class Player_Movement : Character {
 		case STATE_IDLE:
 			xAxis = 0;
 			yAxis = 0;
-			characterAnimationScript.SetCharacterStanding();
+			if(!GM.paused)
+				characterAnimationScript.SetCharacterStanding();
 			deactivateOnStopActionOrWaypoint = false;
 			if (Input_Manager.useWaypoints && waypoints.Count > 0) {
 				ChangeState(Player_Movement.STATE_MOVING);
@@ -465,6 +466,8 @@ public class Player_Movement : Character {
 		}else if (Input_Manager.useWaypoints && waypoints.Count > 0) {
 			deactivateOnStopActionOrWaypoint = true;
 		} else {
+			if(state == STATE_MOVING)
+				characterAnimationScript.SetCharacterStanding();
 			playerVelocity = new Vector3(0, 0, 0);
 			ChangeState(STATE_IDLE);
 		}

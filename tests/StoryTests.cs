@@ -118,8 +118,9 @@ public class StoryTests
 		Next(true, 0.4f);
 		Assert.Equal("You found my cave! Fine, I'll light the way for you.[252020]", D.dialogText.text);
 		Engine.SetMouse(Vector3.zero, true); Engine.Step();
+		Engine.SetMouse(Vector3.zero, false); Engine.Step(5);
 		Assert.True(Selected.GetComponentInChildren<exSpriteAnimation>().IsPlaying("Success"));
-		Engine.SetMouse(Vector3.zero, false); Engine.Run(1f);
+		Engine.Run(1f);
 		Assert.Contains(GM.SM.GetComponents<AudioSource>(), a => a.clip != null && a.clip.name == "Cake_Eat");
 		Assert.True(D.dialogPortrait.spriteName == "portrait_niko" && !D.dialogExpression.enabled && D.dialogCharacterName.text == "NIKO:");
 		Assert.False(GM.SG.CheckEventTriggered("prizzy_found"));

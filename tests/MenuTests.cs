@@ -109,12 +109,11 @@ public class MenuTests : IDisposable
 	{
 		Func<string> play = () =>
 		{
-			PlayHavenManager ads = null;
-			Scene("main_menu", () => { Add<MainMenu_Play>("Play"); ads = Add<PlayHavenManager>("PlayHavenManager"); });
+			Scene("main_menu", () => { Add<MainMenu_Play>("Play"); World.Make<PlayHavenManager>("PlayHavenManager"); });
 			Assert.False(Screen.fullScreen);
 			Click("Play");
 			Assert.True(Screen.fullScreen);
-			Assert.Equal(new[] { "game_play" }, ads.placements);
+			Assert.Equal("game_play", PlayHavenManager.Instance.placements.Last());
 			return Application.loadedLevelName;
 		};
 		Assert.Equal("niko_house", play());
@@ -409,10 +408,12 @@ public class MenuTests : IDisposable
 			Add<MainMenu_URL_Button>("News").URL = "http://example.com/news";
 			Add<MainMenu_MoreGames_Button>("MoreGames").AmazonBuild = true;
 			Add<MainMenu_MoreGames_Button>("MoreGamesAds");
-			Add<PlayHavenManager>("PlayHavenManager");
+			World.Make<PlayHavenManager>("PlayHavenManager");
 		});
 		foreach (string b in new[] { "Facebook", "Rate", "News", "MoreGames", "MoreGamesAds" }) Click(b);
-		GM.IM.SendMessage("OnApplicationPause", false);	// what Unity sends when the app comes back
+		Scene("main_menu", () => World.Make<PlayHavenManager>("PlayHavenManager"));	// back to the menu: still one manager
+		Scene("level", () => { });
+		GM.IM.SendMessage("OnApplicationPause", false);	// what Unity sends when the app comes back, in any scene
 		Assert.Equal(new[] { "game_moregames", "game_resume" }, PlayHavenManager.Instance.placements);
 		Assert.Equal(new[] { "fb://page/examplegamepage", "http://facebook.com/examplegamepage", "market://details?id=com.BraroNix.MAMBC",
 			"http://example.com/news", "amzn://apps/android?s=Example%20Publisher&node=2350149011" }, Application.Requests.Select(r => r.Substring(8)));

@@ -9,7 +9,6 @@ Engine.Quiet = false;
 bool saved = PlayerPrefs.HasKey("SaveData");
 GameObject play = null;
 UILabel label = null;
-PlayHaven.PlayHavenManager ads = null;
 Engine.Scenes["main_menu"] = () =>
 {
 	// A scene wakes its objects with their fields set: inactive, fields, then active.
@@ -28,7 +27,7 @@ Engine.Scenes["main_menu"] = () =>
 	label = new GameObject("Label").AddComponent<UILabel>();
 	label.transform.parent = play.transform;
 	label.gameObject.AddComponent<UILocalize>().key = "ui_play";
-	ads = new GameObject("PlayHavenManager").AddComponent<PlayHaven.PlayHavenManager>();
+	new GameObject("PlayHavenManager").AddComponent<PlayHaven.PlayHavenManager>();
 };
 Application.LoadLevel("main_menu");
 Engine.Step(60);
@@ -36,7 +35,7 @@ Console.WriteLine("main_menu: title " + GameObject.Find("Title Screen").GetCompo
 	+ ", music " + MusicManager.currentMusicName + ", Play label \"" + label.text + "\"; " + (saved ? "saved game from " + PlayerPrefs.Path : "new game"));
 Engine.Click(play);
 Engine.Step(60);
-Console.WriteLine("scene: " + Application.loadedLevelName + " (ad placements asked: " + string.Join(", ", ads.placements) + ")");
+Console.WriteLine("scene: " + Application.loadedLevelName + " (ad placements asked: " + string.Join(", ", PlayHaven.PlayHavenManager.Instance.placements) + ")");
 Console.WriteLine("unlocked: " + string.Join(", ", GM.SG.GetLevelIDs().Where(id => GM.SG.GetLevel(id).unlocked)));
 Console.WriteLine("played: " + string.Join(", ", GM.SG.GetLevelIDs().Where(id => GM.SG.GetLevel(id).played > 0).Select(id => id + " x" + GM.SG.GetLevel(id).played)));
 Console.WriteLine("gold " + GM.SG.Gold + ", stars " + GM.SG.Stars + ", costume " + GM.SG.SelectedCostumeList["Niko"]

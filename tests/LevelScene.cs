@@ -62,6 +62,14 @@ public static class LevelScene
 		T c = go.AddComponent<T>(); fields(c); go.SetActive(true);
 		return c;
 	}
+	/// <summary>A sign-like prefab: its bubble trigger is the cell below, its click button on the object.</summary>
+	public static GameObject Talker(string path, params string[] dialogs)
+	{
+		var go = P(path.Substring(path.LastIndexOf('/') + 1)); var b = Obj("Bubble", go.transform); Box(b, Cell, Cell, true, -Cell);
+		var db = b.AddComponent<Dialog_Bubble>(); db.dialogNames = dialogs; db.bubbleAnimation = Anim(b, "TalkBubbleOut");
+		var button = Obj("button", go.transform); Box(button, 100f, 100f); button.AddComponent<Dialog_Bubble_Button>().dialogBubble = db;
+		return Reg(go, path);
+	}
 	static GameObject Bubble(GameObject root, string name) { var b = Obj(name, root.transform); Box(b, Cell, Cell, true, -Cell); return b; }
 	static T Lock<T>(GameObject root, string dialog) where T : Key_Bubble
 	{
@@ -112,6 +120,7 @@ public static class LevelScene
 		spikes.AddComponent<Spike_Behavior>(); Reg(spikes);
 		var sign = P("Sign"); var db = Bubble(sign, "Bubble").AddComponent<Dialog_Bubble>();
 		db.dialogNames = new[] { "sign_welcome" }; db.bubbleAnimation = Anim(db.gameObject, "TalkBubbleOut"); Reg(sign);
+		Talker("u_messagebottle", "");
 		var zone = P("Zone Out Trigger"); Box(zone, 100f, 100f); zone.AddComponent<Zone_Out_Trigger>(); Reg(zone);
 		var block = P("Block", "Block", "Block"); Box(block, 140f, 140f, false); block.AddComponent<Rigidbody>().isKinematic = true; Sprite(block);
 		block.AddComponent<Pushed_Object_Behavior>(); Reg(block);

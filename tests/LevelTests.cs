@@ -162,6 +162,9 @@ public class LevelTests
 	static string Said() { Engine.Run(2.5f); return DialogPanel.instance.dialogText.text; }
 	static void Dismiss() { for (int i = 0; i < 4 && !DialogPanel.instance.hidden; i++) { Press("Action"); Engine.Run(0.5f); } Engine.Run(0.5f); }
 	static string TryLock(Vector3 at) { WalkTo(at); Press("Action"); return Said(); }
+	/// <summary>Issue 17: walks the path, picking up what lies on it, and uses the bottle, chest or cage whose bubble is its last cell.</summary>
+	static void Use(params Vector3[] path) { foreach (Vector3 p in path.Take(path.Length - 1)) WalkTo(p); TryLock(path.Last()); Dismiss(); }
+	static bool Met(SGLevel level, string type) { return (level.challengesMask & GM.CHALLENGES[level.challenges.FindIndex(c => c.type == type)]) != 0; }
 
 	[Fact]
 	public void KeysOpenChestsGatesAndCagesOnceAndWithoutOneTheirDialogShows()
@@ -238,8 +241,9 @@ public class LevelTests
 		Engine.Run(1f);
 		Assert.Equal("nogport_meadows", Application.loadedLevelName);
 		Begin("2_2_1");
+		Use(At(1, 5), At(2, 5), At(4, 6));
 		WalkTo(At(1, 6), 1f);
-		Assert.True(GM.SG.GetLevel("2_1_7").unlocked && GM.SG.GetLevel("shop").unlocked && Application.loadedLevelName == "nogport_meadows");
+		Assert.True(Met(GM.SG.GetLevel("2_2_1"), "treasure") && GM.SG.GetLevel("2_1_7").unlocked && GM.SG.GetLevel("shop").unlocked && Application.loadedLevelName == "nogport_meadows");
 		NoExceptions();
 	}
 
@@ -256,23 +260,27 @@ public class LevelTests
 			if (zone != "nogport_meadows") { Engine.Scenes[zone] = Zone; Application.LoadLevel(zone); Engine.Step(); }
 			Begin(id, new[] { "Groggnar", "Biff", "Terrance" }.Take(level.characters.Count).ToArray());
 			Assert.Equal(spawns.Take(level.characters.Count + 1).Select(p => (Vector2)p), Character_Selector.characters.Where(c => c != null).Select(c => (Vector2)c.transform.position));
+			if (level.challenges.Exists(c => c.type == "bottle")) Use(At(3, 2));
 			WalkTo(At(5, 3), 0f);
 			for (int i = 0; i < 600 && Application.loadedLevelName != zone; i++) { if (DialogPanel.instance != null && !DialogPanel.instance.hidden) Press("Action"); else Engine.Step(); }
 			Assert.True(Application.loadedLevelName == zone && (level.challengesMask & 1) == 1 && (next == "" || GM.SG.GetLevel(next).unlocked), id);
 		}
-		Assert.True(GM.SG.CheckEventTriggered("prizzy_found"));
+		Assert.True(GM.SG.CheckEventTriggered("prizzy_found") && Met(GM.SG.GetLevel("codger_encounter"), "bottle") && Met(GM.SG.GetLevel("prizzy_encounter"), "bottle"));
 		NoExceptions();
 	}
 
 	[Fact]
 	public void EveryLevelOfTheZonesEndsAtItsCakeOrExitAndUnlocksItsNextLevels()
 	{
-		foreach (var (id, end) in new[] { ("2_1_7", At(1, 3)), ("3_1_5", At(3, 1)), ("1_0_4", At(6, 4)), ("4_1_7", At(6, 2)), ("4_2_3", At(2, 1)) })
+		foreach (var (id, find, use, end) in new[] { ("2_1_7", "", new Vector3[0], At(1, 3)), ("3_1_5", "villager", new[] { At(2, 1), At(2, 2), At(4, 4) }, At(3, 1)),
+			("1_0_4", "bottle", new[] { At(5, 3) }, At(6, 4)), ("4_1_7", "treasure", new[] { At(5, 5), At(5, 3) }, At(6, 2)), ("4_2_3", "", new Vector3[0], At(2, 1)) })
 		{
 			PowerScene.Begin(id);
+			if (find != "") Use(use);
 			WalkTo(end, 3f);
 			SGLevel level = GM.SG.GetLevel(id);
 			Assert.True(level.played == 1 && (level.challengesMask & 1) == 1 && level.nextLevels.All(n => GM.SG.GetLevel(n).unlocked), id);
+			Assert.True(find == "" || Met(level, find), id);
 			Assert.Equal(id == "4_2_3" ? "cutscene" : "nogport_meadows", Application.loadedLevelName);
 		}
 		Assert.Equal("final", Cutscene_Manager.cutsceneID);

@@ -20,19 +20,10 @@ public class StoryTests
 		Engine.Run(wait);
 	}
 
-	/// <summary>A sign-like prefab: its bubble trigger is the cell below, its click button on the object.</summary>
-	static GameObject Talker(string path, params string[] dialogs)
-	{
-		var go = P(path.Substring(path.LastIndexOf('/') + 1)); var b = Obj("Bubble", go.transform); Box(b, Cell, Cell, true, -Cell);
-		var db = b.AddComponent<Dialog_Bubble>(); db.dialogNames = dialogs; db.bubbleAnimation = Anim(b, "TalkBubbleOut");
-		var button = Obj("button", go.transform); Box(button, 100f, 100f); button.AddComponent<Dialog_Bubble_Button>().dialogBubble = db;
-		return Reg(go, path);
-	}
-	/// <summary>The level prefabs with the story's own (a bottle and Poe), and the zone the levels start from.</summary>
+	/// <summary>The level prefabs with the story's own (Poe), and the zone the levels start from.</summary>
 	static void StoryPrefabs()
 	{
 		Prefabs();
-		Talker("u_messagebottle", "");
 		Talker("Characters/Poe", "poeEncounter1", "poeEncounter1b", "poeEncounter2", "poeEncounter4").AddComponent<Poe_Filter_Dialogs>();
 		Engine.Scenes["level"] = Build; Engine.Scenes["nogport_meadows"] = Zone;
 		Application.LoadLevel("nogport_meadows"); Engine.Step();

@@ -65,7 +65,7 @@ public static class LevelScene
 	/// <summary>A sign-like prefab: its bubble trigger is the cell below, its click button on the object.</summary>
 	public static GameObject Talker(string path, params string[] dialogs)
 	{
-		var go = P(path.Substring(path.LastIndexOf('/') + 1)); var b = Obj("Bubble", go.transform); Box(b, Cell, Cell, true, -Cell);
+		var go = P(path.Substring(path.LastIndexOf('/') + 1)); var b = Bubble(go, "Bubble");
 		var db = b.AddComponent<Dialog_Bubble>(); db.dialogNames = dialogs; db.bubbleAnimation = Anim(b, "TalkBubbleOut");
 		var button = Obj("button", go.transform); Box(button, 100f, 100f); button.AddComponent<Dialog_Bubble_Button>().dialogBubble = db;
 		return Reg(go, path);

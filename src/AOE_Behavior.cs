@@ -218,7 +218,8 @@ public class AOE_Behavior : MonoBehaviour {
 			}
 			
 			// Stopping lets existing particles finish rather than clearing them.
-			aoeFX.GetComponent<ParticleSystem>().Stop();
+			if(aoeFX)
+				aoeFX.GetComponent<ParticleSystem>().Stop();
 			
 			stateMachine.StopPlayerAction();
 			// A new activation cannot start until deactivationTime passes.

@@ -349,10 +349,13 @@ public class Animate_Character : MonoBehaviour {
 		spriteAnimation.Play( "Dig_Down" );
 		float waitTime = GetCurrentAnimationLength();
 		yield return new WaitForSeconds(waitTime / 3f * 2f);
+		// A DigUp during the waits has already unlocked the animations and ends the dig.
+		if (!stopChangingAnimations) yield break;
 		
 		lockZAxis = true;
 		
 		yield return new WaitForSeconds(waitTime / 3f);
+		if (!stopChangingAnimations) yield break;
 
 		spriteAnimation.Play ("Dirt_Loop");
 	}

@@ -96,8 +96,8 @@ public class Block_Glow : MonoBehaviour {
   public void Action() {
     if(activated && !GM.paused) {
       if(Character_Selector.selectedCharacter == null || Character_Selector.selectedCharacter == niko) {
-        Character_Selector.selectedCharacter.FaceDirection(transform.position - Character_Selector.selectedCharacter.tr.position);
-        Character_Selector.selectedCharacter.SendMessage("Action");
+        niko.FaceDirection(transform.position - niko.tr.position);
+        niko.SendMessage("Action");
       }
     }
   }

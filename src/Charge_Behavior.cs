@@ -238,7 +238,10 @@ public class Charge_Behavior : MonoBehaviour
     public IEnumerator ChargeSlam(GameObject hit = null)
     {
         if (stateMachine.State == CharacterState.flying)
+        {
+            stateMachine.StopPlayerAction();
             yield break;
+        }
 
         // Stops any ongoing run before pushing out of traps.
         iTween.Stop(character);
@@ -264,7 +267,10 @@ public class Charge_Behavior : MonoBehaviour
     public IEnumerator ChargeSlide(Vector3 targetPosition)
     {
         if (stateMachine.State == CharacterState.flying)
+        {
+            stateMachine.StopPlayerAction();
             yield break;
+        }
         animationScript.StartSlideAnimation();
         GM.SM.PlayEffectOnce(slideSnd);
         iTween.MoveTo(character, iTween.Hash("position", targetPosition, "easeType", "easeOutCubic",
@@ -341,7 +347,7 @@ public class Charge_Behavior : MonoBehaviour
 
         if (Mathf.Abs(distance.x) > Mathf.Abs(distance.y))
         {
-            pos.x = cPos.x + cBC.center.x + controller.center.x;
+            pos.x = cPos.x + cBC.center.x - controller.center.x;
             if (distance.x < 0)
             {
                 print(" X < collisions");
@@ -356,7 +362,7 @@ public class Charge_Behavior : MonoBehaviour
         }
         else
         {
-            pos.y = cPos.y + cBC.center.y + controller.center.y;
+            pos.y = cPos.y + cBC.center.y - controller.center.y;
             if (distance.y < 0)
             {
                 print(" Y < collisions");

@@ -389,6 +389,7 @@ public class Enemy : Character
 		sprite.enabled = true;
 
 		spriteAnimation.PlayDefault();
+		stuns = 0;
 		ChangeState(STATE_IDLE);
 		tag = "Enemy";
 		

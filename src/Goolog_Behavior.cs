@@ -465,10 +465,10 @@ public class Goolog_Behavior : Enemy
                     other.SendMessage("Die",SendMessageOptions.DontRequireReceiver);
                     StartCoroutine(ChargeSlam(other.gameObject));
                 }
-                else
+                else if (State != STATE_WAIT_FOR_CHARGE)
                 {
                     // A standing creature that touches an enemy stands again, which also restarts
-                    // the snooze effect.
+                    // the snooze effect; one waking for or recovering from a charge keeps waiting.
                     ChangeState(STATE_START_STAND);
                     break;
                 }

@@ -199,6 +199,10 @@ public class Growdi_Behavior : Enemy
 
         yield return new WaitForSeconds(standTime);
 
+        // A stun, freeze or death during the wait keeps its own state.
+        if (State != STATE_STAND)
+            yield break;
+
         ChangeState(STATE_START);
     }
 

@@ -50,7 +50,8 @@ public class Ick_AOE_Collider : MonoBehaviour
 	}
 
 	protected void OnTriggerExit(Collider other) {
-		if (other.CompareTag("Player")) {
+		// A target already dropped by a clear is not counted out again.
+		if (other.CompareTag("Player") && others.Contains(other.GetComponent<Player_Movement>())) {
             others.Remove(other.GetComponent<Player_Movement>());
             SendMessageUpwards("AoeClearedTarget",other);
             // The flag goes down on the last exit so the next FixedUpdate does not report a clear

@@ -64,7 +64,10 @@ public class Ick_Behavior : Enemy
         {
             spriteAnimation.Play("AOE_Down");
             GM.SM.PlayEffectOnce(sonarSnd, false, true);
-            if (aoeEffectPrefab) {
+            // The effect made on the first activation is played again rather than made anew.
+            if (aoeFX != null) {
+                aoeFX.GetComponent<ParticleSystem>().Play();
+            } else if (aoeEffectPrefab) {
 
                 aoeFX = Instantiate(aoeEffectPrefab, tr.position, tr.rotation) as GameObject;
                 aoeFX.transform.parent = tr;
@@ -84,7 +87,8 @@ public class Ick_Behavior : Enemy
         if (State == STATE_MARKED_FOR_DEATH)
             return;
 
-        // Resets the count without sending UnBlockAction to targets.
+        // The collider drops its target list after this, so the targets are released first.
+        UnblockAllTargets();
         numTargets = 0;
         spriteAnimation.Play("Idle_Front");
         if (aoeFX != null) {

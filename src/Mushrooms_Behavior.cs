@@ -45,6 +45,8 @@ public class Mushrooms_Behavior : MonoBehaviour {
 			// A random delay of up to 0.2 seconds keeps several mushrooms from animating in
 			// lockstep.
 			yield return new WaitForSeconds(Random.Range(0, 0.2f));
+			// A Wither during the delay has already emptied the pit.
+			if (activated == 0) yield break;
 
 			spriteAnimation.Play ("MushroomGrow");
 			attachedPit.Fill();

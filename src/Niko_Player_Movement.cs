@@ -217,8 +217,9 @@ public class Niko_Player_Movement : Player_Movement {
 				}
             }
         }
-		// Falls back to the costume power only when no grab happened.
-		if (state != State.PUSHING && !deactivateOnStopActionOrWaypoint)
+		// Falls back to the costume power only when no grab happened, once for the press and not
+		// for each retry.
+		if (dirOverride == null && state != State.PUSHING && !deactivateOnStopActionOrWaypoint)
 		{
 		    CostumePowerAction();
         }

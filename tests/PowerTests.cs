@@ -49,8 +49,12 @@ public class PowerTests
 		Act();
 		Assert.True(!Powered && !pit.isFilled && !ivy.collider.isTrigger && ivy.gameObject.layer == LayerMask.NameToLayer("Trap") && choked.state == Growdi_Behavior.STATE_STAND);
 		Begin("2_1_7", "Pip");
-		Press("Char2"); Act();
+		Press("Char2");
+		Selected.GetComponent<AOE_Behavior>().aoeEffectPrefab = null;	// a power may have no effect
+		Act();
 		Assert.True(Near<Water_Behavior>(5, 1).isFrozen && Near<Growdi_Behavior>(5, 2).state == Enemy.STATE_FROZEN);
+		Act();
+		Assert.False(Powered);
 		NoExceptions();
 	}
 
@@ -179,6 +183,7 @@ public class PowerTests
 		Growdi_Behavior growdi = Find<Growdi_Behavior>();
 		Press("Char2"); Act();
 		Assert.False(Powered);	// in Ick's cloud
+		Selected.collider.enabled = false; Engine.Step(2); Selected.collider.enabled = true;	// off for a moment, as a float turns it: the cloud clears and lets go
 		WalkTo(At(4, 2)); Act();
 		Assert.True(Powered);
 		Act();
@@ -208,9 +213,18 @@ public class PowerTests
 		WalkTo(At(2, 1), 0f);
 		Assert.Equal(Player_Movement.STATE_DEAD, Character_Selector.characters[0].state);
 		Begin("3_0_5");	// its Goolog respawns
-		(goolog = Find<Goolog_Behavior>()).SendMessage("Die");	// as the skull power sends it
+		(goolog = Find<Goolog_Behavior>()).SendMessage("Stun");
+		goolog.SendMessage("Die");	// stunned, then killed as the skull power sends it
 		Engine.Run(0.5f);
 		Assert.True(goolog.respawn && goolog.tag == "Untagged" && !goolog.zzz.particleSystem.isPlaying);
+		Engine.Run(3f);
+		goolog.SendMessage("Stun"); goolog.SendMessage("UnStun");
+		Assert.True(goolog.tag == "Enemy" && goolog.state != Enemy.STATE_STUNNED);	// its stuns began anew
+		(growdi = Find<Growdi_Behavior>()).standTime = 1f;	// as a prefab that waits at its waypoints
+		Assert.True(Until(() => growdi.state == Growdi_Behavior.STATE_STAND));
+		growdi.SendMessage("Stun");
+		Engine.Run(1.2f);
+		Assert.Equal(Enemy.STATE_STUNNED, growdi.state);
 		NoExceptions();
 	}
 

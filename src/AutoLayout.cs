@@ -29,9 +29,8 @@ public class AutoLayout : MonoBehaviour {
 		{
 			if(items[i] != null)
 			{
-				// An item that starts exactly at the origin is treated as the first item and moves
-				// the stack's anchor.
-				if(pos == Vector3.zero)
+				// The first present item stays where it is and anchors the stack.
+				if(buttonPositions.Count == 0)
 					pos = items[i].transform.localPosition;
 				else
 				{

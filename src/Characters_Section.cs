@@ -30,8 +30,8 @@ public class Characters_Section : MonoBehaviour {
         characterNameLabel.text = tm_char.name;
         if (characterAffinityLabel != null)
         {
-            // Shows only the first character of the affinity string inside the parentheses.
-            if (tm_char.affinity != string.Empty) characterAffinityLabel.text = "[ffffff]" + GM.L.Get("ui_affinity") + ":[-] (" + tm_char.affinity[0] + ")";
+            // Shows the affinity's name inside the parentheses.
+            if (tm_char.affinity != string.Empty) characterAffinityLabel.text = "[ffffff]" + GM.L.Get("ui_affinity") + ":[-] (" + tm_char.affinity + ")";
             else characterAffinityLabel.text = "[ffffff]" + GM.L.Get("ui_no_affinity") + "[-]";
         }
         characterBioLabel.text = tm_char.bio;

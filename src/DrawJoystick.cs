@@ -68,8 +68,7 @@ public class DrawJoystick : MonoBehaviour {
 		Player_Movement character = Character_Selector.selectedCharacter;
 		currentCharacterNiko = character != null && character is Niko_Player_Movement;
 		
-		// Input_Manager leaves every joystick enabled when the saved style is the swipe one, so
-		// this one draws only while waypoints are in use.
+		// This one draws only while waypoints are in use.
 		if(!Input_Manager.useWaypoints || Camera.main == null || character == null || GM.paused || Input.touchCount > 1)
 		{
 			drawing = false;

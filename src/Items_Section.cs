@@ -5,6 +5,10 @@ public class Items_Section : MonoBehaviour {
     // Static members
     public static bool selectionAllowed = true;
     public static bool forceRefresh = false;
+    // Counts the refreshes asked for, so each section rebuilds once for every change however many
+    // sections share the flag.
+    private static int refreshCount = 0;
+    private int builtAtRefresh;
 
     // Defaults
     private static Vector3 dragPanelOrig;
@@ -63,8 +67,9 @@ public class Items_Section : MonoBehaviour {
 	public virtual void OnEnable()
 	{
 		// Set from outside to rebuild the grid when the section is shown again, for example after
-		// items change.
-		if (forceRefresh)
+		// items change; the first section shown turns the flag into a count for the others.
+		if (forceRefresh) refreshCount++;
+		if (builtAtRefresh != refreshCount)
 		{
 			foreach (Item_Button itemButton in itemsDragPanel.GetComponentsInChildren<Item_Button>())
 			{
@@ -82,6 +87,7 @@ public class Items_Section : MonoBehaviour {
         Vector3 pos = firstItemPosition;
 
         buttons = new List<ControllerSelection>();
+        builtAtRefresh = refreshCount;
 
         itemNameLabel.text = string.Empty;
         itemDescriptionLabel.text = string.Empty;

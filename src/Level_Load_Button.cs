@@ -36,7 +36,8 @@ public class Level_Load_Button : MonoBehaviour {
                 SGLevel level = Scene_Manager.selectedLevel;
 
                 // Store last level played
-                GM.SG.LastLevelsPlayed[zoneID] = level.id;
+                if (zoneID != -1)
+                    GM.SG.LastLevelsPlayed[zoneID] = level.id;
 
                 GM.LoadSGLevel(level);
             }

@@ -143,7 +143,8 @@ public class Level_Select_Button : MonoBehaviour {
 		
 		// This node becomes the start position if it was the zone's last played level, or if it is
 		// the default level and nothing has been played in this zone yet.
-		if (GM.SG.LastLevelsPlayed[zone] == levelData.id || ((defaultLevel && GM.SG.LastLevelsPlayed[zone].Equals(string.Empty)))) {
+		// Outside a zone (-1) nothing is recorded, so the default level is the start.
+		if (zone != -1 && GM.SG.LastLevelsPlayed[zone] == levelData.id || ((defaultLevel && (zone == -1 || GM.SG.LastLevelsPlayed[zone].Equals(string.Empty))))) {
 			
 			NikoAnimation NA = niko.GetComponent<NikoAnimation>();
 			
@@ -192,7 +193,8 @@ public class Level_Select_Button : MonoBehaviour {
 			yield return new WaitForEndOfFrame();
 		}
 
-		GM.SG.LastLevelsPlayed[zone] = levelName;
+		if (zone != -1)
+			GM.SG.LastLevelsPlayed[zone] = levelName;
 		GM.SM.PlayEffectOnceAllowOverlap("UI_Click");
 		GM.LoadSGLevel(levelData);
 	}

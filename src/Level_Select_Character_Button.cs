@@ -72,6 +72,8 @@ public class Level_Select_Character_Button : MonoBehaviour {
 		affinityPanel = cp.GetAffinityPanel(affinity);
 		
 		if (affinityPanel != null) {
+			// Kept for ReleaseAffinity, which puts the panel back at this x whether or not it moves.
+			panelXAxis = affinityPanel.transform.position.x;
 			// With both tiers unlocked, the slot binds to the panel so the player can swap
 			// characters. Otherwise the last character is shown but cannot be changed.
 			if (Utils.AffinityPrimaryUnlocked(affinity) && Utils.AffinitySecondaryUnlocked(affinity)) {

@@ -47,15 +47,15 @@ public class MainMenu_Media : MonoBehaviour
 	
 	/// <summary>
 	/// The app link is opened first. The web address follows when the measured gap is at most one
-	/// second.
+	/// second; real time is read, since frame time does not move within this call.
 	/// </summary>
 	private void OpenFacebookPage()
 	{
-		float preOpenTime = Time.timeSinceLevelLoad;
+		float preOpenTime = Time.realtimeSinceStartup;
 		
 		Application.OpenURL(facebookApp);
 		
-		if (Time.timeSinceLevelLoad - preOpenTime <= 1.0f)
+		if (Time.realtimeSinceStartup - preOpenTime <= 1.0f)
 		{
 			Application.OpenURL(facebookAddress);
 		}
@@ -63,11 +63,11 @@ public class MainMenu_Media : MonoBehaviour
 
 	private void OpenTwitterPage()
 	{
-		float preOpenTime = Time.timeSinceLevelLoad;
+		float preOpenTime = Time.realtimeSinceStartup;
 		
 		Application.OpenURL(twitterApp);
 		
-		if (Time.timeSinceLevelLoad - preOpenTime <= 1.0f)
+		if (Time.realtimeSinceStartup - preOpenTime <= 1.0f)
 		{
 			Application.OpenURL(twitterAddress);
 		}
@@ -75,11 +75,11 @@ public class MainMenu_Media : MonoBehaviour
 	
 	private void OpenInstagramPage()
 	{
-		float preOpenTime = Time.timeSinceLevelLoad;
+		float preOpenTime = Time.realtimeSinceStartup;
 		
 		Application.OpenURL(instagramApp);
 		
-		if (Time.timeSinceLevelLoad - preOpenTime <= 1.0f)
+		if (Time.realtimeSinceStartup - preOpenTime <= 1.0f)
 		{
 			Application.OpenURL(instagramAddress);
 		}

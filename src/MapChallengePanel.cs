@@ -79,15 +79,15 @@ public class MapChallengePanel : MonoBehaviour {
 	}
 	
 	private bool UpdateLevelDetails() {
-		// A level with no challenges gets no panel. With any challenges at all, exactly three are
-		// read, so fewer than three throws.
+		// A level with no challenges gets no panel. With fewer than three, the other slots are left
+		// empty.
 		if (currentLevel.challenges.Count == 0) {
 			return false;
 		}
 		for (int i = 0; i < 3; ++i) {
-			SGLevel.SGChallenge ch = currentLevel.challenges[i];
-			labels[i].text = GM.TM.GetChallengeDescription(ch);
-			icons[i].spriteName = Utils.GetChallengeIcon(ch);
+			SGLevel.SGChallenge ch = i < currentLevel.challenges.Count ? currentLevel.challenges[i] : null;
+			labels[i].text = ch != null ? GM.TM.GetChallengeDescription(ch) : string.Empty;
+			icons[i].spriteName = ch != null ? Utils.GetChallengeIcon(ch) : string.Empty;
 			icons[i].MakePixelPerfect();
 			
 			if ((currentLevel.challengesMask & GM.CHALLENGES[i]) != 0) {

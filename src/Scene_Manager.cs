@@ -510,7 +510,7 @@ public class Scene_Manager : MonoBehaviour {
 			{
 				transitionAnimation.Play("Transition1Out");
 			}
-			StartCoroutine(WaitForTransitionOut(transitionAnimation.clip.length));
+			StartCoroutine(WaitForTransitionOut(transitionAnimation != null ? transitionAnimation.clip.length : 0f));
 		}
 		else
 		{

@@ -8,11 +8,17 @@ public class SwapLocalizationOnPlatforms : MonoBehaviour {
 	public string android = string.Empty;
 	
 	/// <summary>
-	/// Awake always applies the android key, so the standalone and ios fields have no effect here.
+	/// Awake applies the key of the platform the game is built for; android is the default.
 	/// </summary>
 	private void Awake()
 	{
 		localize = GetComponent<UILocalize>();
+#if UNITY_STANDALONE
+		localize.key = standalone;
+#elif UNITY_IPHONE
+		localize.key = ios;
+#else
 		localize.key = android;
+#endif
 	}
 }

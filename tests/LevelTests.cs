@@ -60,6 +60,10 @@ public class LevelTests
 		Assert.Equal(new[] { At(1, 2), At(6, 6), At(6, 2) }.Select(p => (Vector2)p), c.Take(3).Select(p => (Vector2)p.transform.position));
 		Assert.True(c[3] == null && GameObject.Find("Button 3") != null && GameObject.Find("Button 4") == null);
 		Assert.True(Selected == c[0] && Camera.main.transform.parent.GetComponent<SimpleFollowTransform2d>().followTransform == c[0].transform);
+		System.Action build = Engine.Scenes["level"];
+		Engine.Scenes["level"] = () => { build(); Object.DestroyImmediate(GameObject.Find("Transition Container").animation); };	// a transition with no animation
+		Begin("1_1_11");
+		Assert.True(!GM.paused && Pause_Button.pauseAllowed && Character_Selector.selectAllowed);
 		NoExceptions();
 	}
 

@@ -152,6 +152,7 @@ public class MapTests
 	static Level_Select_Affinity_Panel Affinity(Transform parent, string affinity, string first, string second)
 	{
 		var ap = Add<Level_Select_Affinity_Panel>(affinity + " Panel", parent);
+		ap.transform.position = new Vector3(300f, 0f, 0f);
 		ap.affinity = affinity;
 		ap.button1 = Pick(ap, first);
 		ap.button2 = Pick(ap, second);
@@ -228,6 +229,7 @@ public class MapTests
 	{
 		SG.GetLevel("1_1_1").played = 1;
 		SG.GetLevel("1_1_1").challengesMask = 3;
+		SG.GetLevel("1_1_1").challenges.RemoveAt(2);	// a level with two challenges
 		foreach (string id in new[] { "groggnar_intro", "1_1_5", "1_2_5", "codger_encounter", "shop" }) SG.GetLevel(id).unlocked = true;
 		SG.UpdateStarCount();
 		SG.TriggerEvent("groggnar_found");
@@ -277,11 +279,22 @@ public class MapTests
 		Assert.Equal("Nogport Meadows: 1-1", panel.MapLabel.text);
 		Assert.True(panel.checks[1].activeSelf);
 		Assert.False(panel.checks[2].activeSelf);
+		Assert.Equal("", panel.labels[2].text);
 		Assert.False(slots[0].monsterSprite.enabled);
 		Assert.Equal("", Scene_Manager.instance.CharacterPrefabs[1]);
+		Assert.Equal(300f, panel.GetAffinityPanel("Cursus").transform.position.x);	// let go where it stood
 
 		Tap(first.transform.position);
 		Assert.Equal("1_1_1", SG.LastLevelsPlayed[1]);
+		Assert.Equal("level", Application.loadedLevelName);
+
+		// a map scene outside the zones starts on its default level and loads it
+		Scene_Manager.selectedZone = null;
+		Engine.Scenes["map"] = () => ZoneScene("1_1_5", "1_1_1");
+		Application.LoadLevel("map");
+		Engine.Step(2);
+		Assert.Equal(-400f, niko.transform.position.x);
+		Tap(node["1_1_1"].transform.position);
 		Assert.Equal("level", Application.loadedLevelName);
 	}
 
@@ -304,6 +317,13 @@ public class MapTests
 		Tap(new Vector3(0f, -300f, 0f));
 		Assert.Equal("groggnar_intro", SG.LastLevelsPlayed[1]);
 		Assert.Equal("groggnar_intro", Cutscene_Manager.cutsceneID);
+		Assert.Equal("cutscene", Application.loadedLevelName);
+
+		Scene_Manager.selectedZone = null;	// the same map outside the zones
+		Engine.Scenes["map"] = Engine.Scenes["nogport_meadows"];
+		Application.LoadLevel("map");
+		Engine.Step(2);
+		Tap(new Vector3(0f, -300f, 0f));
 		Assert.Equal("cutscene", Application.loadedLevelName);
 	}
 

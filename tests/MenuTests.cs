@@ -127,6 +127,7 @@ public class MenuTests : IDisposable
 	public void OptionsAndSettingsPanelsOpenOnClickAndCloseOnClickOrBack()
 	{
 		GameObject options = null, settings = null;
+		AutoLayout layout = null;
 		Scene("main_menu", () =>
 		{
 			Manager();
@@ -137,7 +138,13 @@ public class MenuTests : IDisposable
 			set.menuPanel = options;
 			set.settingsPanel = settings = Go("SettingsPanel", null, false);
 			Add<ControllerSelection>(set.gameObject).inside = Chain(settings, 3);
+			layout = Add<AutoLayout>("Layout");
+			layout.frame = Go("Frame", layout.gameObject);
+			layout.items = new[] { Go("Button1", layout.gameObject), Go("Label1", layout.gameObject), null, null, Go("Button2", layout.gameObject), Go("Label2", layout.gameObject) };
+			foreach (GameObject i in layout.items) if (i != null) i.transform.localScale = new Vector3(200f, 50f, 1f);
 		});
+		Engine.Step();
+		Assert.Equal(new[] { 37.5f, -37.5f }, new[] { layout.items[0], layout.items[4] }.Select(i => i.transform.localPosition.y));	// stacked from the first, centred
 		Click("Options");
 		Assert.True(options.activeSelf);
 		Click("Options");
@@ -517,7 +524,7 @@ public class MenuTests : IDisposable
 		var sections = new GameObject[3];
 		Challenges_Section ch = null;
 		Characters_Section chars = null;
-		Items_Section items = null;
+		Items_Section items = null, more = null;
 		PauseScene(() =>
 		{
 			var menu = Add<Pause_Menu>(pausePanel);
@@ -546,6 +553,7 @@ public class MenuTests : IDisposable
 				b.defaultButton = id == "groggnar";
 			}
 			ItemsSection(items = Add<Items_Section>(sections[2]), "collect", item);
+			ItemsSection(more = Add<Items_Section>("MoreItems", sections[2]), "collect", item);	// a second section shown with it
 			for (int i = 0; i < 3; i++)
 			{
 				var tab = Add<Tab_Button>("Tab" + (i + 1), pausePanel);
@@ -563,7 +571,7 @@ public class MenuTests : IDisposable
 
 		Click("Tab2");
 		Assert.Equal(new[] { false, true, false }, Shown(sections));
-		Assert.Equal(new[] { "Groggnar", "[ffffff]Affinity:[-] (C)", GM.TM.GetCharacter("groggnar").bio },
+		Assert.Equal(new[] { "Groggnar", "[ffffff]Affinity:[-] (Cursus)", GM.TM.GetCharacter("groggnar").bio },
 			new[] { chars.characterNameLabel.text, chars.characterAffinityLabel.text, chars.characterBioLabel.text });
 		Assert.Equal(Color.black, GameObject.Find("eek_icon").GetComponent<UISprite>().color);
 		Assert.False(GameObject.Find("eek").GetComponent<ControllerSelection>().selectable);
@@ -571,14 +579,15 @@ public class MenuTests : IDisposable
 		Click("biff");
 		Assert.Equal("Biff", chars.characterNameLabel.text);
 
-		Func<string[]> listed = () => items.itemsDragPanel.GetComponentsInChildren<Item_Button>().Select(b => b.item.id).OrderBy(i => i).ToArray();
+		Func<Items_Section, string[]> listed = s => s.itemsDragPanel.GetComponentsInChildren<Item_Button>().Select(b => b.item.id).OrderBy(i => i).ToArray();
 		Click("Tab3");
-		Assert.Equal(new[] { "present" }, listed());
+		Assert.Equal(new[] { "present" }, listed(items));
 		Assert.Equal("Present", items.itemNameLabel.text);
 		GM.SG.GiveRemoveItem("wisp", 1);
 		Click("Tab1");
 		Click("Tab3");
-		Assert.Equal(new[] { "present", "wisp" }, listed());
+		Assert.Equal(new[] { "present", "wisp" }, listed(items));
+		Assert.Equal(new[] { "present", "wisp" }, listed(more));
 	}
 
 	/// <summary>The item button prefab that the sections' inspector fields hold.</summary>

@@ -17,10 +17,9 @@ public class ChallengePanel : MonoBehaviour {
 
   public void Show() {
     SGLevel lvlObj = Scene_Manager.selectedLevel;
-    // A level with no challenges shows nothing; any other count must be at least three or indexing
-    // throws.
+    // A level with no challenges shows nothing; one with fewer than three fills only their slots.
     if (lvlObj.challenges.Count == 0) return;
-    for (int i = 0; i < 3; i++) {
+    for (int i = 0; i < 3 && i < lvlObj.challenges.Count; i++) {
       icons[i].spriteName = Utils.GetChallengeIcon(lvlObj.challenges[i]);
       icons[i].MakePixelPerfect();
       // Checks and stars are only switched on here, never off, so marks from an earlier Show

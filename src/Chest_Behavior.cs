@@ -35,8 +35,7 @@ public class Chest_Behavior : Key_Bubble {
   public override void TryKey() {
     Character_Selector.selectedCharacter.FaceDirection(Vector3.up);
     
-    // The loop stops at the first key failure; each successful key repeats the whole opening, so a
-    // chest with several dialogs can use more than one key.
+    // The loop stops at the first key failure or once the chest is open, so one key opens it.
     for(int i = dialogs.Length - 1; i >= 0; i--) {
       if(!Scene_Manager.instance.UseKey()) {
         DialogPanel.instance.Show(dialogs[i]);
@@ -62,6 +61,7 @@ public class Chest_Behavior : Key_Bubble {
         else {
           ItemCollectAnimation();
         }
+        break;
       }
     }
   }

@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// A cutscene parsed once from the shared "cutscenes" XML resource into an ordered instruction
@@ -104,48 +105,48 @@ public class Cutscene
 				this.dialogs.Add(inst.option, new Dialog(inst.option));
 				
 				// Required attributes are read without null checks, and a missing one throws;
-				// float.Parse uses the current culture.
-				inst.delay = float.Parse (node.Attributes ["delay"].Value);
+				// numbers are read with a point as the decimal separator, whatever the culture.
+				inst.delay = float.Parse (node.Attributes ["delay"].Value, CultureInfo.InvariantCulture);
 				break;
 				
 			case "pause":
-				inst.delay = float.Parse (node.Attributes ["delay"].Value);
+				inst.delay = float.Parse (node.Attributes ["delay"].Value, CultureInfo.InvariantCulture);
 				break;
 				
 			case "transition":
 				inst.option = node.Attributes ["option"].Value;
-				inst.delay = float.Parse (node.Attributes ["delay"].Value);
+				inst.delay = float.Parse (node.Attributes ["delay"].Value, CultureInfo.InvariantCulture);
 				break;
 
 			case "walk":
 				inst.character = node.Attributes ["character"].Value;
 				inst.option = node.Attributes ["option"].Value;
-				inst.duration = float.Parse (node.Attributes ["duration"].Value);
-				inst.delay = float.Parse (node.Attributes ["delay"].Value);
+				inst.duration = float.Parse (node.Attributes ["duration"].Value, CultureInfo.InvariantCulture);
+				inst.delay = float.Parse (node.Attributes ["delay"].Value, CultureInfo.InvariantCulture);
 				break;
 
 			case "spawn":
 				inst.character = node.Attributes ["character"].Value;
 				inst.option = node.Attributes ["option"].Value;
-				inst.delay = float.Parse (node.Attributes ["delay"].Value);
+				inst.delay = float.Parse (node.Attributes ["delay"].Value, CultureInfo.InvariantCulture);
 				break;
 
 			case "facing":
 				inst.character = node.Attributes ["character"].Value;
 				inst.option = node.Attributes ["option"].Value;
-				inst.delay = float.Parse (node.Attributes ["delay"].Value);
+				inst.delay = float.Parse (node.Attributes ["delay"].Value, CultureInfo.InvariantCulture);
 				break;
 				
 			case "move":
 				inst.character = node.Attributes ["character"].Value;
 				inst.option = node.Attributes ["option"].Value;
-				inst.delay = float.Parse (node.Attributes ["delay"].Value);
+				inst.delay = float.Parse (node.Attributes ["delay"].Value, CultureInfo.InvariantCulture);
 				break;
 				
 			case "sound":
 				inst.duration = 0;
 				inst.option = node.Attributes ["option"].Value;
-				inst.delay = float.Parse (node.Attributes ["delay"].Value);
+				inst.delay = float.Parse (node.Attributes ["delay"].Value, CultureInfo.InvariantCulture);
 				preloadAudioClip(inst.option);
 				break;
 
@@ -155,7 +156,7 @@ public class Cutscene
 				inst.type = "sound";
 				inst.duration = 1f;
 				inst.option = node.Attributes ["option"].Value;
-				inst.delay = float.Parse (node.Attributes ["delay"].Value);
+				inst.delay = float.Parse (node.Attributes ["delay"].Value, CultureInfo.InvariantCulture);
 				preloadAudioClip(inst.option);
 				break;
 				
@@ -164,70 +165,70 @@ public class Cutscene
 				
 				// Music and fademusic default to 1.5 when no duration is given.
 				if(node.Attributes["duration"] != null)
-					inst.duration = float.Parse (node.Attributes ["duration"].Value);
+					inst.duration = float.Parse (node.Attributes ["duration"].Value, CultureInfo.InvariantCulture);
 				else
 					inst.duration = 1.5f;
 				
-				inst.delay = float.Parse (node.Attributes ["delay"].Value);
+				inst.delay = float.Parse (node.Attributes ["delay"].Value, CultureInfo.InvariantCulture);
 				preloadAudioClip(inst.option);
 				break;
 				
 			case "fademusic":
 				if(node.Attributes["duration"] != null)
-					inst.duration = float.Parse (node.Attributes ["duration"].Value);
+					inst.duration = float.Parse (node.Attributes ["duration"].Value, CultureInfo.InvariantCulture);
 				else
 					inst.duration = 1.5f;
 				
-				inst.delay = float.Parse (node.Attributes ["delay"].Value);
+				inst.delay = float.Parse (node.Attributes ["delay"].Value, CultureInfo.InvariantCulture);
 				break;
 				
 			case "stopmusic":
-				inst.delay = float.Parse (node.Attributes ["delay"].Value);
+				inst.delay = float.Parse (node.Attributes ["delay"].Value, CultureInfo.InvariantCulture);
 				break;
 				
 			case "animation":
 				inst.character = node.Attributes ["character"].Value;
 				inst.option = node.Attributes ["option"].Value;
 				if(node.Attributes["duration"] != null)
-					inst.duration = float.Parse (node.Attributes ["duration"].Value);
+					inst.duration = float.Parse (node.Attributes ["duration"].Value, CultureInfo.InvariantCulture);
 				else
 					inst.duration = 0f;
-				inst.delay = float.Parse (node.Attributes ["delay"].Value);
+				inst.delay = float.Parse (node.Attributes ["delay"].Value, CultureInfo.InvariantCulture);
 				break;
 
 			case "unityanimation":
 				inst.option = node.Attributes ["option"].Value;
-				inst.delay = float.Parse (node.Attributes ["delay"].Value);
+				inst.delay = float.Parse (node.Attributes ["delay"].Value, CultureInfo.InvariantCulture);
 				break;
 
 			case "stopparticles":
 				inst.option = node.Attributes ["option"].Value;
-				inst.delay = float.Parse (node.Attributes ["delay"].Value);
+				inst.delay = float.Parse (node.Attributes ["delay"].Value, CultureInfo.InvariantCulture);
 				break;
 				
 			case "zoom":
 				inst.option = node.Attributes ["option"].Value;
-				inst.duration = float.Parse(node.Attributes ["duration"].Value);
-				inst.delay = float.Parse (node.Attributes ["delay"].Value);
+				inst.duration = float.Parse(node.Attributes ["duration"].Value, CultureInfo.InvariantCulture);
+				inst.delay = float.Parse (node.Attributes ["delay"].Value, CultureInfo.InvariantCulture);
 				break;
 				
 			case "shake":
 				inst.option = node.Attributes ["option"].Value;
-				inst.duration = float.Parse(node.Attributes ["duration"].Value);
-				inst.delay = float.Parse (node.Attributes ["delay"].Value);
+				inst.duration = float.Parse(node.Attributes ["duration"].Value, CultureInfo.InvariantCulture);
+				inst.delay = float.Parse (node.Attributes ["delay"].Value, CultureInfo.InvariantCulture);
 				break;
 				
 			case "punch":
 				inst.option = node.Attributes ["option"].Value;
-				inst.duration = float.Parse(node.Attributes ["duration"].Value);
-				inst.delay = float.Parse (node.Attributes ["delay"].Value);
+				inst.duration = float.Parse(node.Attributes ["duration"].Value, CultureInfo.InvariantCulture);
+				inst.delay = float.Parse (node.Attributes ["delay"].Value, CultureInfo.InvariantCulture);
 				break;
 				
 			case "focus":
 				inst.character = node.Attributes ["character"].Value;
 				inst.option = node.Attributes ["option"].Value;
-				inst.duration = float.Parse ( node.Attributes["duration"].Value );
-				inst.delay = float.Parse( node.Attributes["delay"].Value );
+				inst.duration = float.Parse ( node.Attributes["duration"].Value, CultureInfo.InvariantCulture );
+				inst.delay = float.Parse( node.Attributes["delay"].Value, CultureInfo.InvariantCulture );
 				break;
 			}
 			

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Drives one scripted scene at a time; only one instance is reachable through the static instance
@@ -192,8 +193,8 @@ public class Cutscene_Manager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Applies every reward and event from all dialogs, including ones already shown, so each runs
-	/// again on skip; then ends the cutscene.
+	/// Applies the rewards and events of the dialogs not yet shown to their end; then ends the
+	/// cutscene.
 	/// </summary>
 	public void Skip ()
 	{
@@ -203,6 +204,9 @@ public class Cutscene_Manager : MonoBehaviour {
 		// enumerate through all the dialogs in this cutscene...
 		foreach(Dialog dialog in currentCutscene.dialogs.Values)
 		{
+			// A dialog read to its end has had its lines applied by the dialog panel.
+			if(GM.SG.CheckEventTriggered("dialog_" + dialog.id)) continue;
+			
 			// reset and process the dialog
 			dialog.Reset();
 			
@@ -436,9 +440,8 @@ public class Cutscene_Manager : MonoBehaviour {
 				{
 					Debug.Log("ERROR - Could not find object with name: " + inst.option);	
 				}
-				// A delay of -1 waits for the clip length, which needs the named object to have
-				// been found.
-				if (inst.delay == -1)
+				// A delay of -1 waits for the clip length of the named object, if it was found.
+				if (inst.delay == -1 && animCompAnim != null)
 					instructionDelay = animCompAnim.clip.length;
 				else
 					instructionDelay = inst.delay;
@@ -464,7 +467,7 @@ public class Cutscene_Manager : MonoBehaviour {
 			case "zoom":
 				// The option is a zoom factor: "2" tweens to half the original size, which looks
 				// twice as close. A factor of 0 gives an infinite size.
-				iTween.ValueTo(gameObject, iTween.Hash("from", cam.orthographicSize, "to", camOrigSize/float.Parse(inst.option), "time", inst.duration, "onUpdate", "UpdateOrthoSize", "easeType", iTween.EaseType.easeInOutSine));
+				iTween.ValueTo(gameObject, iTween.Hash("from", cam.orthographicSize, "to", camOrigSize/float.Parse(inst.option, CultureInfo.InvariantCulture), "time", inst.duration, "onUpdate", "UpdateOrthoSize", "easeType", iTween.EaseType.easeInOutSine));
 				instructionDelay = inst.delay;
 				break;
 				
@@ -473,7 +476,7 @@ public class Cutscene_Manager : MonoBehaviour {
 				Vector3 shakeAmt = new Vector3(1,1,0);
 				// The option scales a shake of equal strength on x and y; z is left at zero so the
 				// camera depth does not change.
-				shakeAmt *= float.Parse(inst.option);
+				shakeAmt *= float.Parse(inst.option, CultureInfo.InvariantCulture);
 				iTween.ShakePosition(cam.gameObject,iTween.Hash("amount",shakeAmt,"time",inst.duration,"islocal",true));
 				instructionDelay = inst.delay;
 				break;
@@ -481,7 +484,7 @@ public class Cutscene_Manager : MonoBehaviour {
 			// punch instructions, punches the screen
 			case "punch":
 				Vector3 punchAmt = new Vector3(1,1,0);
-				punchAmt *= float.Parse(inst.option);
+				punchAmt *= float.Parse(inst.option, CultureInfo.InvariantCulture);
 				iTween.PunchPosition(cam.gameObject,iTween.Hash("amount",punchAmt,"time",inst.duration,"islocal",true));
 				instructionDelay = inst.delay;
 				break;

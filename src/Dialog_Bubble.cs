@@ -59,8 +59,9 @@ public class Dialog_Bubble : MonoBehaviour {
     }
     currentCharacters.Remove(other.GetComponent<Player_Movement>());
     other.SendMessage("UnBlockAction", SendMessageOptions.DontRequireReceiver);
-    // Deactivates on any player exit, even when another tracked character is still inside.
-    Deactivate();
+    // The bubble stays while another tracked character is still inside.
+    if(currentCharacters.Count == 0)
+      Deactivate();
   }
   
   protected void Activate() {
@@ -90,7 +91,8 @@ public class Dialog_Bubble : MonoBehaviour {
   }
   
   public virtual void ShowDialog() {
-    Character_Selector.selectedCharacter.FaceDirection(Vector3.up);
+    if(Character_Selector.selectedCharacter != null)
+      Character_Selector.selectedCharacter.FaceDirection(Vector3.up);
     // Searched from the end, so later dialogs take priority when their prerequisites are met.
     for(int i = dialogs.Length - 1; i >= 0 ; i--) {
       if(GM.SG.CheckPrereqs(dialogs[i].prereqs)) {

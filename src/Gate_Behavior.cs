@@ -14,8 +14,8 @@ public class Gate_Behavior : Key_Bubble {
 
 	public override void TryKey () {
 		Character_Selector.selectedCharacter.FaceDirection(Vector3.up);
-		// Loops over dialogs from the end, but every failing branch breaks, so only the last
-		// dialog is ever shown.
+		// Loops over dialogs from the end, but every branch breaks, so only the last dialog is ever
+		// shown and one key unlocks the gate.
 		for (int i = dialogs.Length - 1; i >= 0; i--) {
 
 			SGItem itemData;
@@ -25,6 +25,7 @@ public class Gate_Behavior : Key_Bubble {
 
 				if (itemData.quantity > 0) {
 					Unlock();
+					break;
 				} else {
 					DialogPanel.instance.Show(dialogs[i], false);
 					break;
@@ -32,6 +33,7 @@ public class Gate_Behavior : Key_Bubble {
 
 			} else if (Scene_Manager.instance.UseKey()) {
 				Unlock();
+				break;
 			} else {
 				DialogPanel.instance.Show(dialogs[i], false);
 				break;

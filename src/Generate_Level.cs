@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System;
 using System.Xml;
 using System.Linq;
+using System.Globalization;
 
 public class Generate_Level : MonoBehaviour
 {
@@ -346,8 +347,8 @@ public class Generate_Level : MonoBehaviour
 		foreach (XmlNode XNLoc in XN_locationList)
 		{
 			loc = new MapLocation();
-			loc.x = float.Parse(XNLoc.Attributes["x"].Value);
-			loc.y = float.Parse(XNLoc.Attributes["y"].Value);
+			loc.x = float.Parse(XNLoc.Attributes["x"].Value, CultureInfo.InvariantCulture);
+			loc.y = float.Parse(XNLoc.Attributes["y"].Value, CultureInfo.InvariantCulture);
 			loc.width = int.Parse(XNLoc.Attributes["width"].Value);
 			loc.height = int.Parse(XNLoc.Attributes["height"].Value);
 			if (XNLoc.Attributes["name"] != null)
@@ -390,8 +391,8 @@ public class Generate_Level : MonoBehaviour
 			foreach (XmlNode XNObj in XN_objectList)
 			{
 				mo = new MapObject();
-				mo.x = float.Parse(XNObj.Attributes["x"].Value);
-				mo.y = float.Parse(XNObj.Attributes["y"].Value);
+				mo.x = float.Parse(XNObj.Attributes["x"].Value, CultureInfo.InvariantCulture);
+				mo.y = float.Parse(XNObj.Attributes["y"].Value, CultureInfo.InvariantCulture);
 
 				// Objects need a gid, because this attribute is required. Gid 0 gives a null
 				// prefab, which GenerateObjects would then try to instantiate.
@@ -559,7 +560,7 @@ public class Generate_Level : MonoBehaviour
 				}
 				if (obj.properties.ContainsKey("timer"))
 				{
-					pp.timer = float.Parse(obj.properties["timer"]);
+					pp.timer = float.Parse(obj.properties["timer"], CultureInfo.InvariantCulture);
 				}
 				else
 				{
@@ -597,7 +598,7 @@ public class Generate_Level : MonoBehaviour
 				{
 					po.respawn = true;
 					float outf;
-					if(float.TryParse(obj.properties["respawn"], out outf))
+					if(float.TryParse(obj.properties["respawn"], NumberStyles.Float, CultureInfo.InvariantCulture, out outf))
 					{
 						po.respawnTimer = outf;
 					}
@@ -661,7 +662,7 @@ public class Generate_Level : MonoBehaviour
 				{
 					gd.respawn = true;
 					float outf;
-					if(float.TryParse(obj.properties["respawn"], out outf))
+					if(float.TryParse(obj.properties["respawn"], NumberStyles.Float, CultureInfo.InvariantCulture, out outf))
 					{
 						gd.respawnTimer = outf;
 					}
@@ -678,7 +679,7 @@ public class Generate_Level : MonoBehaviour
 				{
 					gb.respawn = true;
 					float outf;
-					if(float.TryParse(obj.properties["respawn"], out outf))
+					if(float.TryParse(obj.properties["respawn"], NumberStyles.Float, CultureInfo.InvariantCulture, out outf))
 					{
 						gb.respawnTimer = outf;
 					}
@@ -757,7 +758,7 @@ public class Generate_Level : MonoBehaviour
 
 				if(obj.properties.ContainsKey("delay"))
 				{
-					ct.delay = float.Parse(obj.properties["delay"]);
+					ct.delay = float.Parse(obj.properties["delay"], CultureInfo.InvariantCulture);
 				}
 				obj.tr.Translate(0, 0, GM.yAxisGridSize * 2f);
 			}

@@ -29,8 +29,8 @@ public class Instruction_WalkToMapLocation : MonoBehaviour {
 			return;
 		}
 		
-		// A duration of 0 divides by zero here on the first frame.
-		Vector3 newPosition = Vector3.Lerp (startingPosition, mapLocation.position, 1- (remainingDuration / duration));
+		// A duration of 0 goes to the location on the first frame.
+		Vector3 newPosition = Vector3.Lerp (startingPosition, mapLocation.position, duration > 0 ? 1- (remainingDuration / duration) : 1);
 		Vector3 moveAmount = newPosition - character.tr.position;
 		
 		// Moving by the difference from the current position means a blocked step does not pile

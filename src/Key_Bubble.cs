@@ -74,10 +74,11 @@ public class Key_Bubble : MonoBehaviour {
 			}
 			return;
 		}
-		// Deactivate runs on any player exit even if another character is still inside.
+		// The bubble stays while another character is still inside.
 		currentCharacters.Remove(other.GetComponent<Player_Movement>());
 		other.SendMessage("UnBlockAction", SendMessageOptions.DontRequireReceiver);
-		Deactivate();
+		if (currentCharacters.Count == 0)
+			Deactivate();
 	}
 
 

@@ -100,8 +100,9 @@ public class Spike_Behavior : MonoBehaviour
 		numActivates--;
 		if (multiPlateToggle)
 		{
-			// With activatesRequired 1, every release toggles.
-			if (numActivates % activatesRequired == 0 && activatesRequired != 1)
+			// A release flips them only when the count falls back to a multiple of activatesRequired,
+			// never with 1 required; the others shake.
+			if (numActivates % activatesRequired != 0 || activatesRequired == 1)
 			{
 				ShakeSpikes();
 			}

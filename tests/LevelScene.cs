@@ -71,10 +71,10 @@ public static class LevelScene
 		return Reg(go, path);
 	}
 	static GameObject Bubble(GameObject root, string name) { var b = Obj(name, root.transform); Box(b, Cell, Cell, true, -Cell); return b; }
-	static T Lock<T>(GameObject root, string dialog) where T : Key_Bubble
+	static T Lock<T>(GameObject root, params string[] dialogs) where T : Key_Bubble
 	{
 		var b = Bubble(root, "Bubble").AddComponent<T>();
-		b.dialogNames = new[] { dialog }; b.bubbleAnimation = Anim(b.gameObject, "TalkBubbleOut"); b.objectAnimation = Anim(root, "Open");
+		b.dialogNames = dialogs; b.bubbleAnimation = Anim(b.gameObject, "TalkBubbleOut"); b.objectAnimation = Anim(root, "Open");
 		return b;
 	}
 
@@ -98,9 +98,9 @@ public static class LevelScene
 		var key = P("Key"); Box(key, 100f, 100f); key.AddComponent<Key_Behavior>(); Reg(key);
 		var wisp = P("Wisp"); Box(wisp, 100f, 100f); wisp.AddComponent<Wisp_Behavior>().wispCollectPrefab = particle; Reg(wisp);
 		var item = P("ChestItem"); Sprite(item); var ci = item.AddComponent<ChestItem_Behavior>(); Reg(item);
-		var chest = P("Chest"); var cb = Lock<Chest_Behavior>(chest, "chest_locked"); cb.goldPrefab = gold; cb.chestItemPrefab = ci;
+		var chest = P("Chest"); var cb = Lock<Chest_Behavior>(chest, "chest_locked", "chest_locked"); cb.goldPrefab = gold; cb.chestItemPrefab = ci;
 		Box(Obj("button", chest.transform), 100f, 100f).gameObject.AddComponent<Key_Bubble_Button>().keyBubble = cb; Reg(chest);	// its click button (issue 9)
-		var gate = P("Gate", null, "Wall"); Box(gate, Cell, Cell, false); Lock<Gate_Behavior>(gate, "gate_locked").gateObject = gate; Reg(gate);
+		var gate = P("Gate", null, "Wall"); Box(gate, Cell, Cell, false); Lock<Gate_Behavior>(gate, "gate_locked", "gate_locked").gateObject = gate; Reg(gate);
 		foreach (string n in new[] { "CagedVillager", "CagedDirk" })
 		{
 			var cage = P(n); var v = Lock<CapturedVillager_Behavior>(cage, "villager_locked");

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -17,7 +18,9 @@ public class LevelTests
 	[Fact]
 	public void MapFileBecomesItsTilesObjectsAndLocations()
 	{
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");	// a system that writes 1,5
 		Play("3_0_5");
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Assert.Equal(new[] { -116f, 0f, -412f, 564f }, GM.mapBounds);
 		GameObject spawn = GameObject.Find("spawn_point_1");
 		Assert.True(spawn.tag == "Spawn" && (Vector2)spawn.transform.position == (Vector2)At(1, 2) && GameObject.Find("wp_a").tag == "MapLocation");
@@ -173,20 +176,29 @@ public class LevelTests
 	[Fact]
 	public void KeysOpenChestsGatesAndCagesOnceAndWithoutOneTheirDialogShows()
 	{
-		Begin("1_1_11");
+		Begin("1_1_11", "Groggnar");
 		SGLevel level = Scene_Manager.selectedLevel;
 		int gold = GM.SG.Gold;
+		System.Func<string, bool> shown = text => Said().StartsWith(text) && !DialogPanel.instance.hidden;
+		Press("Char2"); WalkTo(At(6, 3)); WalkTo(At(1, 3)); WalkTo(At(1, 2)); WalkTo(At(1, 3));	// through the sign's bubble, where Niko stands
+		Press("Char1"); Press("Action");
+		Assert.True(shown("Nogport Meadows."));
+		Dismiss();
 		Assert.StartsWith("It's locked", TryLock(At(1, 5)));
+		Dismiss();
+		Press("Char2"); WalkTo(At(1, 5)); WalkTo(At(2, 5));	// through the chest's bubble, where Niko stands
+		Press("Char1"); Press("Action");
+		Assert.True(shown("It's locked"));
 		Dismiss();
 		WalkTo(At(1, 6));
 		TryLock(At(1, 5));
-		Assert.True(Find<Chest_Behavior>().opened && (level.oneTimeObjectsMask & GM.CHEST_OBJ) != 0 && GameObject.Find("key1") == null);
+		Assert.True(Find<Chest_Behavior>().opened && (level.oneTimeObjectsMask & GM.CHEST_OBJ) != 0 && GameObject.Find("key1") == null && DialogPanel.instance.hidden);
 		Assert.InRange(GM.SG.Gold - gold, 2, 4);
 		Assert.StartsWith("This gate", TryLock(At(3, 5)));
 		Dismiss();
 		WalkTo(At(3, 6));
 		TryLock(At(3, 5));
-		Assert.False(GameObject.Find("Gate_0006").GetComponent<BoxCollider>().enabled);
+		Assert.True(!GameObject.Find("Gate_0006").GetComponent<BoxCollider>().enabled && DialogPanel.instance.hidden);
 		Assert.StartsWith("Help!", TryLock(At(5, 5)));
 		Dismiss();
 		WalkTo(At(3, 2));
@@ -200,6 +212,12 @@ public class LevelTests
 	[Fact]
 	public void PlateLowersItsSpikesUntilItsTimerEndsAndRisingSpikesKillThenTheLevelReloads()
 	{
+		PowerScene.Begin("3_0_5");
+		Dismiss();
+		var toggle = One<Spike_Behavior>("Spikes_spikes");
+		toggle.activatesRequired = 1;	// toggle spikes that one plate flips
+		WalkTo(At(1, 3)); WalkTo(At(1, 2), 3f);
+		Assert.True(toggle.GetComponent<BoxCollider>().enabled);	// raised, and left so when the plate lets go
 		Begin("2_2_1");
 		BoxCollider spikes = Find<Spike_Behavior>().GetComponent<BoxCollider>();
 		Player_Movement niko = Selected;
@@ -244,6 +262,11 @@ public class LevelTests
 		Assert.Equal(Player_Movement.STATE_WIN, Selected.state);
 		Engine.Run(1f);
 		Assert.Equal("nogport_meadows", Application.loadedLevelName);
+		level.challenges.RemoveRange(1, 2);	// a level with one challenge still shows its panel
+		Begin("1_1_1");
+		WalkTo(At(6, 3), 0f);
+		Assert.True(ChallengePanel.instance.checks[0].activeSelf && ChallengePanel.instance.GetComponent<TweenPosition>().enabled);
+		Engine.Run(1f);
 		Begin("2_2_1");
 		Use(At(1, 5), At(2, 5), At(4, 6));
 		WalkTo(At(1, 6), 1f);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -159,9 +160,11 @@ public class StoryTests
 	[Fact]
 	public void CutsceneRunsItsInstructionsInOrderAndEndsTheLevel()
 	{
+		CultureInfo.CurrentCulture = new CultureInfo("fr-FR");	// a system that writes 0,5
 		PlayCutscene("groggnar_intro");
 		var follow = Camera.main.transform.parent.GetComponent<SimpleFollowTransform2d>();
 		for (int i = 0; i < 900 && D.hidden; i++) Engine.Step();
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Engine.Run(0.5f);
 		GameObject niko = GameObject.Find("Niko_Normal"), groggnar = GameObject.Find("Groggnar");
 		Assert.Equal((Vector2)Loc("clearing").position, (Vector2)groggnar.transform.position);
@@ -217,6 +220,14 @@ public class StoryTests
 		Assert.Equal(gold + 5, GM.SG.Gold);
 		Engine.Run(1f);
 		Assert.True(Application.loadedLevelName == "nogport_meadows" && GM.SG.GetLevel("2_2_1").unlocked);
+
+		PlayCutscene("biff_continued");	// again: the dialog read to its end, then a skip during the walk
+		for (int i = 0; i < 300 && D.hidden; i++) Engine.Step();
+		for (int i = 0; i < 10 && !D.hidden; i++) { Press("Action"); Engine.Run(0.5f); }
+		Assert.Equal(gold + 10, GM.SG.Gold);
+		skip = GameObject.Find("Skip Button").GetComponent<Skip_Button>();
+		Engine.Click(skip.gameObject); Engine.Click(skip.gameObject);
+		Assert.True(!skip.enabled && GM.SG.Gold == gold + 10);
 		NoExceptions();
 	}
 

@@ -151,8 +151,7 @@ public class MapTests
 
 	static Level_Select_Affinity_Panel Affinity(Transform parent, string affinity, string first, string second)
 	{
-		var ap = Add<Level_Select_Affinity_Panel>(affinity + " Panel", parent);
-		ap.transform.position = new Vector3(300f, 0f, 0f);
+		var ap = Obj(affinity + " Panel", parent, 300f).AddComponent<Level_Select_Affinity_Panel>();
 		ap.affinity = affinity;
 		ap.button1 = Pick(ap, first);
 		ap.button2 = Pick(ap, second);

@@ -52,7 +52,7 @@ public class Animate_Character : MonoBehaviour {
 
 		currentDirection = GM.directions.down;
 
-		((exPlane)sprite).offset = new Vector2(0,0);
+		sprite.offset = new Vector2(0,0);
 		transform.eulerAngles = new Vector3(0, 0, 0); 
 		spriteAnimation.Play( "AOE_Down" );
 	}
@@ -60,7 +60,7 @@ public class Animate_Character : MonoBehaviour {
 	public void ActivateBeam () {
         if (stopChangingAnimations) { return; }
 
-		((exPlane)sprite).offset = new Vector2(0,0);
+		sprite.offset = new Vector2(0,0);
 		switch (currentDirection){
 		case GM.directions.left:
 			spriteAnimation.Play( "Barf_Init_Side" );
@@ -85,7 +85,7 @@ public class Animate_Character : MonoBehaviour {
 	public void Success () {
         if (stopChangingAnimations) { return; }
 
-		((exPlane)sprite).offset = new Vector2(0,0);
+		sprite.offset = new Vector2(0,0);
 		transform.eulerAngles = new Vector3(0, 0, 0); 
 		spriteAnimation.Play( "Success" );
 		// Set after Play so the success animation itself still starts; every later guarded call is
@@ -96,7 +96,7 @@ public class Animate_Character : MonoBehaviour {
 	public void Die () {
         if (stopChangingAnimations) { return; }
 
-		((exPlane)sprite).offset = new Vector2(0,0);
+		sprite.offset = new Vector2(0,0);
 		transform.eulerAngles = new Vector3(0, 0, 0); 
 		spriteAnimation.Play ("Die");
 		stopChangingAnimations = true;
@@ -105,7 +105,7 @@ public class Animate_Character : MonoBehaviour {
 	public void Fall () {
         if (stopChangingAnimations) { return; }
 
-		((exPlane)sprite).offset = new Vector2(0,0);
+		sprite.offset = new Vector2(0,0);
 		transform.eulerAngles = new Vector3(0, 0, 0); 
 		spriteAnimation.Play ("Fall");
 		stopChangingAnimations = true;
@@ -114,7 +114,7 @@ public class Animate_Character : MonoBehaviour {
 	public void SetCharacterStanding () {
         if (stopChangingAnimations) { return; }
 
-		((exPlane)sprite).offset = new Vector2(0,0);
+		sprite.offset = new Vector2(0,0);
 		switch (currentDirection){
 			case GM.directions.left:
 			if (!spriteAnimation.IsPlaying( "Idle_Side" ))
@@ -159,7 +159,7 @@ public class Animate_Character : MonoBehaviour {
 				if (!pushing) {
 					if (!spriteAnimation.IsPlaying ("Walk_Side")) {
 						spriteAnimation.Play ("Walk_Side");
-						((exPlane)sprite).offset = new Vector2(0,0);
+						sprite.offset = new Vector2(0,0);
 					}
 					currentDirection = GM.directions.right;
 					transform.eulerAngles = new Vector3(0, 0, 0);
@@ -171,13 +171,13 @@ public class Animate_Character : MonoBehaviour {
 						if (!spriteAnimation.IsPlaying ("Pull_Side"))
 							spriteAnimation.Play("Pull_Side");
 					}
-					((exPlane)sprite).offset = new Vector2(-15,0);
+					sprite.offset = new Vector2(-15,0);
 				}
 			} else  if (x < 0f) {
 				if (!pushing) {
 					if (!spriteAnimation.IsPlaying ("Walk_Side")) {
 						spriteAnimation.Play ("Walk_Side");
-						((exPlane)sprite).offset = new Vector2(0,0);
+						sprite.offset = new Vector2(0,0);
 					}
 					currentDirection = GM.directions.left;
 					transform.eulerAngles = new Vector3(0, 180, 0);
@@ -189,7 +189,7 @@ public class Animate_Character : MonoBehaviour {
 						if (!spriteAnimation.IsPlaying ("Pull_Side"))
 							spriteAnimation.Play("Pull_Side");
 					}
-					((exPlane)sprite).offset = new Vector2(-15,0);
+					sprite.offset = new Vector2(-15,0);
 
 				}
 			}
@@ -200,7 +200,7 @@ public class Animate_Character : MonoBehaviour {
 				if (!pushing) {
 					if (!spriteAnimation.IsPlaying ("Walk_Up")) {
 						spriteAnimation.Play ("Walk_Up");
-						((exPlane)sprite).offset = new Vector2(0,0);
+						sprite.offset = new Vector2(0,0);
 					}
 					currentDirection = GM.directions.up;
 					transform.eulerAngles = new Vector3(0, 0, 0);
@@ -214,14 +214,14 @@ public class Animate_Character : MonoBehaviour {
 						if (!spriteAnimation.IsPlaying ("Pull_Down"))
 							spriteAnimation.Play("Pull_Down");
 					}
-					((exPlane)sprite).offset = new Vector2(0, 0);
+					sprite.offset = new Vector2(0, 0);
 
 				}
 			} else if (y < 0f) {
 				if (!pushing) {
 					if (!spriteAnimation.IsPlaying ("Walk_Down")) {
 						spriteAnimation.Play ("Walk_Down");
-						((exPlane)sprite).offset = new Vector2(0,0);
+						sprite.offset = new Vector2(0,0);
 					}
 					currentDirection = GM.directions.down;
 					transform.eulerAngles = new Vector3(0, 0, 0);
@@ -229,11 +229,11 @@ public class Animate_Character : MonoBehaviour {
 					if (currentDirection == GM.directions.down ) {
 						if (!spriteAnimation.IsPlaying ("Push_Down"))
 							spriteAnimation.Play("Push_Down");
-						((exPlane)sprite).offset = new Vector2(0, 0);
+						sprite.offset = new Vector2(0, 0);
 					} else {
 						if (!spriteAnimation.IsPlaying ("Pull_Up"))
 							spriteAnimation.Play("Pull_Up");
-						((exPlane)sprite).offset = new Vector2(0, 15);
+						sprite.offset = new Vector2(0, 15);
 					}
 				}
 			}
@@ -372,7 +372,7 @@ public class Animate_Character : MonoBehaviour {
 
 		currentDirection = GM.directions.down;
 		
-		((exPlane)sprite).offset = new Vector2(0,0);
+		sprite.offset = new Vector2(0,0);
 		transform.eulerAngles = new Vector3(0, 0, 0); 
 		spriteAnimation.Play( "Dig_Up" );
 
@@ -393,7 +393,7 @@ public class Animate_Character : MonoBehaviour {
 	/// Ignores the animation lock, so it can play a clip even after death or success.
 	/// </summary>
 	public float PlayAnimation ( string name ) {
-		((exPlane)sprite).offset = new Vector2(0,0);
+		sprite.offset = new Vector2(0,0);
 		transform.eulerAngles = new Vector3(0, 0, 0); 
 		spriteAnimation.Play( name );
 		return GetCurrentAnimationLength();

@@ -58,7 +58,7 @@ public class Dig_Behavior : MonoBehaviour
             character = gameObject;
         }
 
-        origLayer = (LayerMask)character.gameObject.layer;
+        origLayer = character.gameObject.layer;
         stateMachine = character.GetComponent<Player_Movement>();
         sprite = character.GetComponentInChildren<Animate_Character>();
         controller = character.GetComponent<CharacterController>();

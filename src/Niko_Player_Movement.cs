@@ -175,9 +175,8 @@ public class Niko_Player_Movement : Player_Movement {
                 PushStart (hit);
 
 
-                // The axis code is 1 for vertical faces and 2 for horizontal faces, cast to
-                // GM.directions.
-                lockedAxis = (int)(GM.directions)axisToLock;
+                // The axis code is 1 for vertical faces and 2 for horizontal faces.
+                lockedAxis = axisToLock;
                 waypointOffset = pushingObjectOffset;
                 aligning = false;
 
@@ -378,7 +377,7 @@ public class Niko_Player_Movement : Player_Movement {
 
 		Vector3 checkPos = newPos + controller.center; 
 
-		if (Physics.CheckCapsule (checkPos, checkPos,radius, (int) HitMask)) { //If this movement will hit wall (such as when aligning with block on other side of wall)
+		if (Physics.CheckCapsule (checkPos, checkPos,radius, HitMask)) { //If this movement will hit wall (such as when aligning with block on other side of wall)
 			GM.SM.PlayEffectOnce("UI_No",false,1); //Play refusal noise
 
 			return -1;

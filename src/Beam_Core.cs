@@ -41,7 +41,7 @@ public class Beam_Core : MonoBehaviour {
 	ManualActivated_Behavior activatedObject = null;
 
 	RaycastHit hit;
-	RaycastHit hit2;
+	RaycastHit otherEdgeHit;
 
 	bool reflectiveLight = false;
 	
@@ -192,32 +192,32 @@ public class Beam_Core : MonoBehaviour {
 		}
 
 		Vector3 rayStartPos;
-		bool castingState;
+		bool castFinished;
 
 		beamDistance = maxDistance;
 		rayStartPos = beamEnd.transform.position + beamContainerTransform.right * beamRadius;
-		castingState = false;
-		while (!castingState && beamDistance > 0) {
+		castFinished = false;
+		while (!castFinished && beamDistance > 0) {
 			if (Physics.Raycast(rayStartPos, beamDirection, out hit, beamDistance, hitMask.value)) {
 				if (!hit.collider.isTrigger) {
 					if (hit.collider.CompareTag("Cliff")) {
 						// Only the x and y parts are compared, via Vector2, so a cliff blocks only
 						// when its collider centre points against the beam.
 						if (Vector2.Dot(beamDirection, hit.collider.transform.rotation * ((BoxCollider)hit.collider).center) < 0f) {
-							castingState = true;
+							castFinished = true;
 						}
 					} else {
-						castingState = true;
+						castFinished = true;
 					}
 				}
-				if (!castingState) {
+				if (!castFinished) {
 					rayStartPos = hit.point + beamDirection * 5;
 					beamDistance -= hit.distance + 5;
 				}
 			} else {
 				beamDistance = 0;
 				hit.distance = maxDistance;
-				castingState = true;
+				castFinished = true;
 			}
 		}
 
@@ -226,35 +226,35 @@ public class Beam_Core : MonoBehaviour {
 		hit.distance += maxDistance - beamDistance;
 
 		rayStartPos = beamEnd.transform.position - beamContainerTransform.right * beamRadius;
-		castingState = false;
+		castFinished = false;
 		beamDistance = maxDistance;
-		while (!castingState && beamDistance > 0) {
-			if (Physics.Raycast(rayStartPos, beamDirection, out hit2, beamDistance, hitMask.value)) {
-				if (!hit2.collider.isTrigger) {
-					if (hit2.collider.CompareTag("Cliff")) {
-						if (Vector2.Dot(beamDirection, hit2.collider.transform.rotation * ((BoxCollider)hit2.collider).center) < 0f) {
-							castingState = true;
+		while (!castFinished && beamDistance > 0) {
+			if (Physics.Raycast(rayStartPos, beamDirection, out otherEdgeHit, beamDistance, hitMask.value)) {
+				if (!otherEdgeHit.collider.isTrigger) {
+					if (otherEdgeHit.collider.CompareTag("Cliff")) {
+						if (Vector2.Dot(beamDirection, otherEdgeHit.collider.transform.rotation * ((BoxCollider)otherEdgeHit.collider).center) < 0f) {
+							castFinished = true;
 						}
 					} else {
-						castingState = true;
+						castFinished = true;
 					}
 				}
-				if (!castingState) {
-					rayStartPos = hit2.point + beamDirection * 5;
-					beamDistance -= hit2.distance + 5;
+				if (!castFinished) {
+					rayStartPos = otherEdgeHit.point + beamDirection * 5;
+					beamDistance -= otherEdgeHit.distance + 5;
 				}
 			} else {
 				beamDistance = 0;
-				hit2.distance = maxDistance;
-				castingState = true;
+				otherEdgeHit.distance = maxDistance;
+				castFinished = true;
 			}
 		}
 
-		hit2.distance += maxDistance - beamDistance;
+		otherEdgeHit.distance += maxDistance - beamDistance;
 
 		// An empty first ray or a nearer second ray makes the second ray's hit the one used.
-		if (hit.collider == null || hit.distance > hit2.distance) {
-			hit = hit2;
+		if (hit.collider == null || hit.distance > otherEdgeHit.distance) {
+			hit = otherEdgeHit;
 		}
 
 		rayStartPos = beamEnd.transform.position;

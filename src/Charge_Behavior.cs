@@ -133,13 +133,13 @@ public class Charge_Behavior : MonoBehaviour
         }
 
         Vector3 chargeTargetPosition = character.transform.position;
-        Vector3 p1 = new Vector3(character.transform.position.x + controller.center.x,
+        Vector3 capsuleCenter = new Vector3(character.transform.position.x + controller.center.x,
                                  character.transform.position.y + controller.center.y,
                                  character.transform.position.z + controller.center.z);
 
         // The capsule is 2 units thinner than the controller, so grazing walls beside the path are
         // not hit.
-        if (Physics.CapsuleCast(p1, p1, controller.radius - 2f, chargeDirection, out hit, chargeDistance, hitMask.value))
+        if (Physics.CapsuleCast(capsuleCenter, capsuleCenter, controller.radius - 2f, chargeDirection, out hit, chargeDistance, hitMask.value))
         {
             // Stop short of the hit point by the radius plus 0.1 so the capsule ends up touching,
             // not inside, the obstacle.
@@ -340,39 +340,39 @@ public class Charge_Behavior : MonoBehaviour
     /// </summary>
     Vector2 AvoidBoxCollider(Collider collision, Vector2 pos)
     {
-        Vector3 cPos = collision.gameObject.transform.position;
-        BoxCollider cBC = collision.gameObject.GetComponent<BoxCollider>();
+        Vector3 collisionPos = collision.gameObject.transform.position;
+        BoxCollider collisionBox = collision.gameObject.GetComponent<BoxCollider>();
 
-        Vector3 distance = cPos - (character.transform.position + controller.center);
+        Vector3 distance = collisionPos - (character.transform.position + controller.center);
 
         if (Mathf.Abs(distance.x) > Mathf.Abs(distance.y))
         {
-            pos.x = cPos.x + cBC.center.x - controller.center.x;
+            pos.x = collisionPos.x + collisionBox.center.x - controller.center.x;
             if (distance.x < 0)
             {
                 print(" X < collisions");
                 //hero is left of collision
-                pos.x += cBC.size.x / 2 + controller.radius + offset;
+                pos.x += collisionBox.size.x / 2 + controller.radius + offset;
             }
             else
             {
                 print(" X > collisions");
-                pos.x -= cBC.size.x / 2 + controller.radius + offset;
+                pos.x -= collisionBox.size.x / 2 + controller.radius + offset;
             }
         }
         else
         {
-            pos.y = cPos.y + cBC.center.y - controller.center.y;
+            pos.y = collisionPos.y + collisionBox.center.y - controller.center.y;
             if (distance.y < 0)
             {
                 print(" Y < collisions");
                 //hero is below collision
-                pos.y += cBC.size.y / 2 + controller.radius + offset;
+                pos.y += collisionBox.size.y / 2 + controller.radius + offset;
             }
             else
             {
                 print(" Y > collisions");
-                pos.y -= cBC.size.y / 2 + controller.radius + offset;
+                pos.y -= collisionBox.size.y / 2 + controller.radius + offset;
             }
         }
 

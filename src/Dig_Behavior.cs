@@ -13,7 +13,7 @@ public class Dig_Behavior : MonoBehaviour
     /// <summary>
     /// A counter, not a bool, so overlapping entrances don't clear each other on exit.
     /// </summary>
-    private int onTunnel; //> 0 == in Tunnel
+    private int tunnelEntranceCount; //> 0 == in Tunnel
     private bool onDigSpot;
     private Collider digSpot;
     private Vector3 v3TunnelEntrance;
@@ -94,7 +94,7 @@ public class Dig_Behavior : MonoBehaviour
 
         // With nowhere to dig the press is refused, yet still reported to the challenge tracker
         // when not a costume.
-        if (onTunnel > 0 || onDigSpot)
+        if (tunnelEntranceCount > 0 || onDigSpot)
             StartCoroutine(DigDown());
         else
             stateMachine.PlayUINo();
@@ -183,7 +183,7 @@ public class Dig_Behavior : MonoBehaviour
     {
         if (trigger.CompareTag("TunnelEntrance"))
         {
-            onTunnel++;
+            tunnelEntranceCount++;
             v3TunnelEntrance = trigger.transform.position;
         }
         else if (trigger.CompareTag("Dig Spot"))
@@ -197,7 +197,7 @@ public class Dig_Behavior : MonoBehaviour
     {
         if (trigger.CompareTag("TunnelEntrance"))
         {
-            onTunnel--;
+            tunnelEntranceCount--;
         }
         else if (trigger.CompareTag("Dig Spot"))
         {
@@ -243,24 +243,24 @@ public class Dig_Behavior : MonoBehaviour
     /// </summary>
     Vector2 AvoidBoxCollider(Collider collision, Vector2 pos, LayerMask mask)
     {
-        Vector3 cPos = collision.gameObject.transform.position;
+        Vector3 collisionPos = collision.gameObject.transform.position;
         Vector3 heroPosition = new Vector3(pos.x, pos.y, pos.y);
-        BoxCollider cBC = collision.gameObject.GetComponent<BoxCollider>();
+        BoxCollider collisionBox = collision.gameObject.GetComponent<BoxCollider>();
 
-        Vector3 distance = cPos + cBC.center - (heroPosition + controller.center);
+        Vector3 distance = collisionPos + collisionBox.center - (heroPosition + controller.center);
 
         if (Mathf.Abs(distance.x) > Mathf.Abs(distance.y))
         {
-            if (!TryXMove(distance, cBC, cPos, mask, pos, out pos))
+            if (!TryXMove(distance, collisionBox, collisionPos, mask, pos, out pos))
             {
-                TryYMove(distance, cBC, cPos, mask, pos, out pos);
+                TryYMove(distance, collisionBox, collisionPos, mask, pos, out pos);
             }
         }
         else
         {
-            if (!TryYMove(distance, cBC, cPos, mask, pos, out pos))
+            if (!TryYMove(distance, collisionBox, collisionPos, mask, pos, out pos))
             {
-                TryXMove(distance, cBC, cPos, mask, pos, out pos);
+                TryXMove(distance, collisionBox, collisionPos, mask, pos, out pos);
             }
         }
         
@@ -268,32 +268,32 @@ public class Dig_Behavior : MonoBehaviour
         return pos;
     }
 
-    bool TryXMove(Vector3 d, BoxCollider cBC, Vector3 cGOpos, LayerMask mask, Vector2 inPos, out Vector2 pos)
+    bool TryXMove(Vector3 distance, BoxCollider collisionBox, Vector3 collisionPos, LayerMask mask, Vector2 inPos, out Vector2 pos)
     {
         bool collisionMoved = false;
         pos = inPos;
 
         // Only moves when the box and character actually overlap on that axis.
-        if (Mathf.Abs(d.x) < cBC.size.x / 2 + controller.radius)
+        if (Mathf.Abs(distance.x) < collisionBox.size.x / 2 + controller.radius)
         {
-            if (d.x < 0)
+            if (distance.x < 0)
             {
                 // Raycast from the box center to the target side checks that side is free within
                 // the box half plus two radii.
-                if (!Physics.Raycast(cGOpos + cBC.center, Vector3.right, (cBC.size.x/2 + controller.radius*2), mask))
+                if (!Physics.Raycast(collisionPos + collisionBox.center, Vector3.right, (collisionBox.size.x/2 + controller.radius*2), mask))
                 {
-                    pos.x = cGOpos.x + cBC.center.x + controller.center.x;
+                    pos.x = collisionPos.x + collisionBox.center.x + controller.center.x;
                     //hero is left of collision
-                    pos.x += cBC.size.x / 2 + controller.radius + offset;
+                    pos.x += collisionBox.size.x / 2 + controller.radius + offset;
                     collisionMoved = true;
                 }
             }
             else
             {
-                if (!Physics.Raycast(cGOpos + cBC.center, Vector3.left, (cBC.size.x/2 + controller.radius*2), mask))
+                if (!Physics.Raycast(collisionPos + collisionBox.center, Vector3.left, (collisionBox.size.x/2 + controller.radius*2), mask))
                 {
-                    pos.x = cGOpos.x + cBC.center.x + controller.center.x;
-                    pos.x -= cBC.size.x / 2 + controller.radius + offset;
+                    pos.x = collisionPos.x + collisionBox.center.x + controller.center.x;
+                    pos.x -= collisionBox.size.x / 2 + controller.radius + offset;
                     collisionMoved = true;
                 }
             }
@@ -302,29 +302,29 @@ public class Dig_Behavior : MonoBehaviour
         return collisionMoved;
     }
 
-    bool TryYMove(Vector3 d, BoxCollider cBC, Vector3 cGOpos, LayerMask mask, Vector2 inPos, out Vector2 pos)
+    bool TryYMove(Vector3 distance, BoxCollider collisionBox, Vector3 collisionPos, LayerMask mask, Vector2 inPos, out Vector2 pos)
     {
         bool collisionMoved = false;
         pos = inPos;
 
-        if (Mathf.Abs(d.y) < cBC.size.y / 2 + controller.radius)
+        if (Mathf.Abs(distance.y) < collisionBox.size.y / 2 + controller.radius)
         {
-            if (d.y < 0)
+            if (distance.y < 0)
             {
-                if (!Physics.Raycast(cGOpos + cBC.center, Vector3.up, cBC.size.y / 2 + controller.radius * 2, mask))
+                if (!Physics.Raycast(collisionPos + collisionBox.center, Vector3.up, collisionBox.size.y / 2 + controller.radius * 2, mask))
                 {
-                    pos.y = cGOpos.y + cBC.center.y + controller.center.y;
+                    pos.y = collisionPos.y + collisionBox.center.y + controller.center.y;
                     //hero is below collision
-                    pos.y += cBC.size.y / 2 + controller.radius + offset;
+                    pos.y += collisionBox.size.y / 2 + controller.radius + offset;
                     collisionMoved = true;
                 }
             }
             else
             {
-                if (!Physics.Raycast(cGOpos + cBC.center, Vector3.down, cBC.size.y / 2 + controller.radius * 2, mask))
+                if (!Physics.Raycast(collisionPos + collisionBox.center, Vector3.down, collisionBox.size.y / 2 + controller.radius * 2, mask))
                 {
-                    pos.y = cGOpos.y + cBC.center.y + controller.center.y;
-                    pos.y -= cBC.size.y / 2 + controller.radius + offset;
+                    pos.y = collisionPos.y + collisionBox.center.y + controller.center.y;
+                    pos.y -= collisionBox.size.y / 2 + controller.radius + offset;
                     collisionMoved = true;
                 }
             }

@@ -278,12 +278,12 @@ public class Character_Selector : MonoBehaviour
 	}
 	
 	// Handle pause button press while in overview mode
-	public void pauseButtonPressed(Pause_Button pb)
+	public void pauseButtonPressed(Pause_Button pauseButton)
 	{
 		if(inOverviewMode)
 		{
 			pauseAfterZoomIn = true;
-			pauseBtn = pb;
+			pauseBtn = pauseButton;
 		}
 	}
 	
@@ -388,12 +388,12 @@ public class Character_Selector : MonoBehaviour
 	/// </summary>
 	private Vector3 clampToMapBounds(Vector3 pos)
 	{
-		Vector3 ret = new Vector3();
+		Vector3 clamped = new Vector3();
 		
-		ret.x = Mathf.Clamp(pos.x, GM.mapBounds[0], GM.mapBounds[1]);
-		ret.y = Mathf.Clamp(pos.y, GM.mapBounds[2], GM.mapBounds[3]);
+		clamped.x = Mathf.Clamp(pos.x, GM.mapBounds[0], GM.mapBounds[1]);
+		clamped.y = Mathf.Clamp(pos.y, GM.mapBounds[2], GM.mapBounds[3]);
 		
-		return ret;
+		return clamped;
 	}
 	
 	// Determines if the player clicked on a character in the overview mode
@@ -511,10 +511,10 @@ public class Character_Selector : MonoBehaviour
 	}
 	
 	// Select a new character
-	private void selectCharacter(Player_Movement c)
+	private void selectCharacter(Player_Movement character)
 	{
-		_selectedCharacter = c;
-		camFollow.followTransform = c.transform;
+		_selectedCharacter = character;
+		camFollow.followTransform = character.transform;
 		
 		// Reset double tap
 		GM.IM.resetDoubleTap();
@@ -556,23 +556,23 @@ public class Character_Selector : MonoBehaviour
 	}
 
 	// Handle a click on the character buttons (in the overview mode)
-	public void CharacterButtonClick(Player_Movement c)
+	public void CharacterButtonClick(Player_Movement character)
 	{
 		// If we are selecting the currently selected character, we just aren't going to do anything
 		if(Character_Selector.selectAllowed)
 		{
 			if(inOverviewMode)
 			{
-				Character_Selector.instance.selectCharacter(c);
+				Character_Selector.instance.selectCharacter(character);
 				
 				this.justClickedCharButton = true;
 			}
 			else
 			{
-				if(selectedCharacter != c)
+				if(selectedCharacter != character)
 				{
 					selectedCharacter.DeactivateCharacter();
-					Character_Selector.instance.selectCharacter(c);
+					Character_Selector.instance.selectCharacter(character);
 					selectedCharacter.ActivateCharacter(false);
 				}
 			}

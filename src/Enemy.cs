@@ -253,9 +253,8 @@ public class Enemy : Character
 		// uniform 0..1 value gives 0 or 1 coin, each about half the time.
 		if(goldPrefab != null && deathCount == 0)
 		{
-			float randFloat = Random.Range(0f, 1f); 
-			int randNum = Mathf.RoundToInt(randFloat);
-			for(int i = 0; i < randNum; i++)
+			int coinCount = Mathf.RoundToInt(Random.Range(0f, 1f));
+			for(int i = 0; i < coinCount; i++)
 			{
 				Gold_Behavior gold = Instantiate(goldPrefab, tr.position + new Vector3(Random.Range(-20, 20), Random.Range(-20, 20), Random.Range(-20, 20)), Quaternion.identity) as Gold_Behavior;
 				gold.goldValue = 1;
@@ -367,7 +366,7 @@ public class Enemy : Character
 		GM.SM.PlayEffectOnce(respawnStartSnd, false, true, 1);
 		GM.SM.PlayEffectLoop(respawnLoopSnd, EFFECTS_CHANNEL);
 		
-		ParticleSystem corupt = Instantiate(corruptionPrefab, origPosition, Quaternion.identity) as ParticleSystem;
+		ParticleSystem corruption = Instantiate(corruptionPrefab, origPosition, Quaternion.identity) as ParticleSystem;
 		Block_Glow glow = GetComponentInChildren<Block_Glow>();
 		if(glow != null)
 		{
@@ -381,7 +380,7 @@ public class Enemy : Character
 		yield return new WaitForSeconds(0.1f);
 		GM.SM.StopEffectLoop(EFFECTS_CHANNEL);
 		
-		corupt.Stop();
+		corruption.Stop();
 		transform.position = origPosition;
 
 		OnRespawn();

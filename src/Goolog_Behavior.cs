@@ -363,10 +363,10 @@ public class Goolog_Behavior : Enemy
             else if (direction.y != 0) {
                 destination.y = hit.point.y - (chargeRadius + slamBounceDistance) * direction.y;
             }
-            float calcDist = Vector3.Distance(tr.position, destination);
+            float distanceToTravel = Vector3.Distance(tr.position, destination);
 
             //Check to see if it's too close to slam bounce. If it is, stand still.
-            if (calcDist < slamBounceDistance)
+            if (distanceToTravel < slamBounceDistance)
             {
                 print("Charge: ****too close to bounce!****");
                 ChangeState(STATE_START_STAND);
@@ -377,7 +377,7 @@ public class Goolog_Behavior : Enemy
 
             iTween.MoveTo(obj, iTween.Hash("position", destination,
                                            "easeType", "linear",
-                                           "time", calcDist / (chargeSpeedModifier * speedAdjustment),
+                                           "time", distanceToTravel / (chargeSpeedModifier * speedAdjustment),
                                            "oncomplete", "ChargeSlam",
                                            "oncompleteparams", hit.collider.gameObject));
             ChangeState(STATE_CHARGING);

@@ -9,7 +9,7 @@ public class Mushrooms_Behavior : MonoBehaviour {
 	private exSpriteAnimation spriteAnimation;
 	private Animation bounceAnimation;
 	private int activated = 0;
-	private Character tempChar;
+	private Character touchingCharacter;
 
 	private AudioClip growSnd;
 	private AudioClip shrinkSnd;
@@ -26,10 +26,10 @@ public class Mushrooms_Behavior : MonoBehaviour {
 
 		// Assumes a BoxCollider; with no pit found, attachedPit stays null and Grow or Wither will
 		// throw.
-		Collider[] cs = Physics.OverlapSphere (transform.position + ((BoxCollider)collider).center, 1f, trapMask);
+		Collider[] pitColliders = Physics.OverlapSphere (transform.position + ((BoxCollider)collider).center, 1f, trapMask);
 
-		if (cs.Length > 0) {
-			attachedPit = cs[0].GetComponent<Pit_Behavior>();
+		if (pitColliders.Length > 0) {
+			attachedPit = pitColliders[0].GetComponent<Pit_Behavior>();
 		}
 
 		growSnd = Resources.Load<AudioClip>("Effects/Mushroom_Grow");
@@ -83,9 +83,9 @@ public class Mushrooms_Behavior : MonoBehaviour {
 
 	public void OnTriggerStay (Collider other) {
 		if ((activated > 0) && (!bounceAnimation.isPlaying)) {
-			tempChar = other.GetComponent<Character>();
+			touchingCharacter = other.GetComponent<Character>();
 			// Bounces only for characters in states 3 or 12.
-			if ((tempChar != null) && ((tempChar.state == 3) || (tempChar.state == 12))) {
+			if ((touchingCharacter != null) && ((touchingCharacter.state == Player_Movement.STATE_MOVING) || (touchingCharacter.state == Growdi_Behavior.STATE_PATROL))) {
 				bounceAnimation.Play();
 			}
 		}

@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class Block_Glow : MonoBehaviour {
   private Niko_Player_Movement niko;
-  private exSprite sp;
+  private exSprite sprite;
   private BoxCollider col;
   private float xColDistance;
   private float yColDistance;
@@ -21,8 +21,8 @@ public class Block_Glow : MonoBehaviour {
 
   // Use this for initialization
 	public IEnumerator Start () {
-    sp = GetComponent<exSprite>();
-    sp.enabled = false;
+    sprite = GetComponent<exSprite>();
+    sprite.enabled = false;
     niko = FindObjectOfType<Niko_Player_Movement>();
     while(niko.radius == 0f) yield return 0;
     BoxCollider parentCol = transform.parent.GetComponent<BoxCollider>();
@@ -37,11 +37,11 @@ public class Block_Glow : MonoBehaviour {
   }
 	
 	public void Update () {
-    if(sp.enabled) {
+    if(sprite.enabled) {
       // Alpha eases toward fully shown or hidden each frame while the sprite is enabled.
       if(shouldBeShowing) fadeSpriteColor.a = iTween.FloatUpdate(fadeSpriteColor.a, 1f, 10f);
       else fadeSpriteColor.a = iTween.FloatUpdate(fadeSpriteColor.a, 0f, 10f);
-      sp.color = fadeSpriteColor;
+      sprite.color = fadeSpriteColor;
     }
 	}
   
@@ -68,12 +68,12 @@ public class Block_Glow : MonoBehaviour {
     if(shouldBeActivated) activated = true;
     else activated = false;
     
-    if(shouldBeShowing && !sp.enabled) {
+    if(shouldBeShowing && !sprite.enabled) {
       fadeSpriteColor.a = 0f;
-      sp.color = fadeSpriteColor;
-      sp.enabled = true;
-    } else if(!shouldBeShowing && sp.enabled && fadeSpriteColor.a < 0.01f) {
-      sp.enabled = false;
+      sprite.color = fadeSpriteColor;
+      sprite.enabled = true;
+    } else if(!shouldBeShowing && sprite.enabled && fadeSpriteColor.a < 0.01f) {
+      sprite.enabled = false;
     }
     
     shouldBeActivated = false;

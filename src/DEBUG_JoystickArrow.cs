@@ -1,19 +1,19 @@
 using UnityEngine;
  
 public class DEBUG_JoystickArrow : MonoBehaviour {
-  private exSprite sp;
+  private exSprite sprite;
   
   void Awake() {
-    sp = GetComponent<exSprite>();
+    sprite = GetComponent<exSprite>();
   }
 
   void Update() {
     // A zero input vector means no stick direction, so the arrow is hidden.
     if (GM.IM.inputPosition != Vector2.zero) {
-      sp.enabled = true;
+      sprite.enabled = true;
       transform.rotation = Quaternion.FromToRotation(Vector3.left, GM.IM.inputPosition);
     } else {
-      sp.enabled = false;
+      sprite.enabled = false;
     }
     // Kept 600 units toward the camera from the selected character so it draws in front.
     transform.position = Character_Selector.selectedCharacter.tr.position + Vector3.back * 600;

@@ -45,10 +45,10 @@ public class Input_Manager : MonoBehaviour {
 			// Creates a persistent container on first access, but only while playing.
 			if(_instance == null && Application.isPlaying)
 			{
-				GameObject _instanceContainer = new GameObject("InputManagerContainer");
-				DontDestroyOnLoad( _instanceContainer );
-				_instanceContainer.AddComponent( typeof( Input_Manager ) );
-				_instance = _instanceContainer.GetComponent<Input_Manager>();
+				GameObject instanceContainer = new GameObject("InputManagerContainer");
+				DontDestroyOnLoad( instanceContainer );
+				instanceContainer.AddComponent( typeof( Input_Manager ) );
+				_instance = instanceContainer.GetComponent<Input_Manager>();
 			}
 			
 			return _instance;

@@ -5,7 +5,7 @@ public class NikoAnimation : MonoBehaviour {
 	[HideInInspector]
     public Animation a;
 	
-	private Animation m;
+	private Animation monsterAnimation;
     [HideInInspector]
     public bool moving;
 
@@ -18,15 +18,15 @@ public class NikoAnimation : MonoBehaviour {
         a.Play("NikoMap_PopDown");
         
 		// The previous node's monster pops back up after the marker's pop-down clip has finished.
-		if (m != null) {
-			StartCoroutine(ResetMonster(m, a.clip.length));
-			m = null;
+		if (monsterAnimation != null) {
+			StartCoroutine(ResetMonster(monsterAnimation, a.clip.length));
+			monsterAnimation = null;
 		}
 		
         if(monster != null)
 		{
-            m = monster.GetComponent<Animation>();
-			m.Play("MonsterMap_PopDown");
+            monsterAnimation = monster.GetComponent<Animation>();
+			monsterAnimation.Play("MonsterMap_PopDown");
         }			
 	}
 
@@ -39,8 +39,8 @@ public class NikoAnimation : MonoBehaviour {
 	{
         if(monster != null)
 		{
-            m = monster.GetComponent<Animation>();
-			m.Play("MonsterMap_PopDown");
+            monsterAnimation = monster.GetComponent<Animation>();
+			monsterAnimation.Play("MonsterMap_PopDown");
         }
        
 		transform.position = new Vector3(pos.x, pos.y, transform.position.z);
@@ -51,10 +51,10 @@ public class NikoAnimation : MonoBehaviour {
 	}
 	
 	//Reset monster state coroutine
-	IEnumerator ResetMonster(Animation monster, float t)
+	IEnumerator ResetMonster(Animation monster, float delay)
 	{
-		// Waits t seconds, then plays the monster's pop-up.
-		yield return new WaitForSeconds(t);
+		// Waits delay seconds, then plays the monster's pop-up.
+		yield return new WaitForSeconds(delay);
 		monster.Play("MonsterMap_PopUp");
 	}
 }

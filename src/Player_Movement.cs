@@ -69,7 +69,7 @@ public class Player_Movement : Character {
 	protected float yAxis;
 	protected Vector3 playerVelocity;
 	protected Vector3 prevPos;
-	protected Vector3 tempPos;
+	protected Vector3 frameMovement;
 	[HideInInspector]
 	public Vector3 waypointOffset = Vector3.zero;
 	protected bool deactivateOnStopActionOrWaypoint;
@@ -282,39 +282,39 @@ public class Player_Movement : Character {
 				waypoints.RemoveAt(0);
 			}
 			
-			Vector2 tempVec2;
+			Vector2 toWaypoint;
 			if(lockedAxis != 0) {
-				Vector3 tempVec3 = waypoints[0];
+				Vector3 snappedWaypoint = waypoints[0];
 				if(lockedAxis == 1) {
-					tempVec3.y /= GM.yAxisGridSize;
-					tempVec3.y = Mathf.Round(tempVec3.y) * GM.yAxisGridSize;
+					snappedWaypoint.y /= GM.yAxisGridSize;
+					snappedWaypoint.y = Mathf.Round(snappedWaypoint.y) * GM.yAxisGridSize;
 					// Depth follows y so sprites lower on screen draw in front.
-					tempVec3.z = tempVec3.y + GM.zOffset;
+					snappedWaypoint.z = snappedWaypoint.y + GM.zOffset;
 				} else if(lockedAxis == 2) {
-					tempVec3.x /= GM.xAxisGridSize;
-					tempVec3.x = Mathf.Round(tempVec3.x) * GM.xAxisGridSize;
+					snappedWaypoint.x /= GM.xAxisGridSize;
+					snappedWaypoint.x = Mathf.Round(snappedWaypoint.x) * GM.xAxisGridSize;
 				}
-				waypoints[0] = tempVec3;
+				waypoints[0] = snappedWaypoint;
 			}
 			
 			bool lastWaypoint = (waypoints.Count == 1);
-			tempVec2 = waypoints[0] - waypointOffset - tr.position;
+			toWaypoint = waypoints[0] - waypointOffset - tr.position;
 			
 			// Intermediate waypoints are passed within 10 units so the path flows; the last needs
 			// to be reached within 1.
 			float waypointRange = lastWaypoint ? 1 : 10;
-			if(tempVec2.magnitude <= waypointRange) {
+			if(toWaypoint.magnitude <= waypointRange) {
 				waypoints.RemoveAt(0);
 			}
 			else {
 				// Very close to the target the velocity is turned straight at it to avoid circling
 				// around it.
-				if(tempVec2.magnitude <= radius)
-					playerVelocity = Vector3.RotateTowards(playerVelocity, tempVec2, Mathf.PI, 0);
-				playerVelocity += (Vector3)tempVec2.normalized * ACCELERATION * Time.deltaTime;
+				if(toWaypoint.magnitude <= radius)
+					playerVelocity = Vector3.RotateTowards(playerVelocity, toWaypoint, Mathf.PI, 0);
+				playerVelocity += (Vector3)toWaypoint.normalized * ACCELERATION * Time.deltaTime;
 				
 				//time to break
-				if(tempVec2.magnitude > 5) {
+				if(toWaypoint.magnitude > 5) {
 					playerVelocity = Vector3.ClampMagnitude(playerVelocity, SpeedModifier);
 				} else {
 					playerVelocity = Vector3.ClampMagnitude(playerVelocity, SpeedModifier / 5);
@@ -351,19 +351,19 @@ public class Player_Movement : Character {
 	}
 	
 	private Vector3 CalculateMovement() {
-		tempPos = playerVelocity * Time.deltaTime;
+		frameMovement = playerVelocity * Time.deltaTime;
 				
 		if(Input_Manager.AlignToGrid) {
-			tempPos += AlignToGrid();
+			frameMovement += AlignToGrid();
 		}
 		
 		// Moves z so it ends equal to y plus zOffset, keeping depth sorting in step with height on
 		// screen.
-		tempPos.z = (tr.position.y + GM.zOffset) - tr.position.z;
+		frameMovement.z = (tr.position.y + GM.zOffset) - tr.position.z;
 		
-		waypointExpectedDistance = tempPos.magnitude;
+		waypointExpectedDistance = frameMovement.magnitude;
 		
-		return tempPos;
+		return frameMovement;
 	}
 	
 	private Vector3 AlignToGrid() {
@@ -412,10 +412,10 @@ public class Player_Movement : Character {
 	}
 	
 	private float SnapY(float input, exSprite sprite) {
-		float retVal = GM.yAxisGridSize * Mathf.Round(input / GM.yAxisGridSize);
+		float snapped = GM.yAxisGridSize * Mathf.Round(input / GM.yAxisGridSize);
 		// Sprites taller than a cell get an extra offset derived from their height.
-		if(sprite != null && sprite.height > GM.yAxisGridSize) retVal += ((int)sprite.height/2)%(GM.yAxisGridSize / 2 - 1);
-		return retVal;
+		if(sprite != null && sprite.height > GM.yAxisGridSize) snapped += ((int)sprite.height/2)%(GM.yAxisGridSize / 2 - 1);
+		return snapped;
 	}
 	
 	public GM.directions GetDirection() {
@@ -674,14 +674,14 @@ public class Player_Movement : Character {
 	public void OverlapCheckCollisions() {
 		if(!collider.enabled || gameObject.layer == tunnelLayer)
 			return;
-		Collider[] stacks = Physics.OverlapSphere(tr.position+controller.center, radius, waterWallTrapLayerMask);
+		Collider[] overlaps = Physics.OverlapSphere(tr.position+controller.center, radius, waterWallTrapLayerMask);
 
-		if(stacks.Length > 0) {
-			if(stacks[0].CompareTag("Water"))
+		if(overlaps.Length > 0) {
+			if(overlaps[0].CompareTag("Water"))
 				SplashDie(false);
-			else if(stacks[0].CompareTag("Lava"))
+			else if(overlaps[0].CompareTag("Lava"))
 				SplashDie(true);
-			else if(stacks[0].CompareTag("Pit"))
+			else if(overlaps[0].CompareTag("Pit"))
 				FallDie();
 			else
 				Die();

@@ -183,10 +183,10 @@ public class Pushed_Object_Behavior : MonoBehaviour
 		
 		sprite.enabled = true;
 		
-		Dynamic_Layering dl = GetComponent<Dynamic_Layering>();
+		Dynamic_Layering dynamicLayering = GetComponent<Dynamic_Layering>();
 		// This must be turned back on after the drop, which happens below once the block has
 		// landed.
-		dl.enabled = false;
+		dynamicLayering.enabled = false;
 		
 		iTween.MoveTo(gameObject, iTween.Hash("position", origPosition, "time", animTime, "easetype", "easeInQuart"));
 		
@@ -207,7 +207,7 @@ public class Pushed_Object_Behavior : MonoBehaviour
 		}
 		
 		collider.enabled = true;
-		dl.enabled = true;
+		dynamicLayering.enabled = true;
 		
 		yield return StartCoroutine(TriggerRoutine());
 	}

@@ -54,45 +54,45 @@ public class Character_Button : MonoBehaviour {
     /// </summary>
     public void Start()
     {
-        ControllerSelection n = sel;
+        ControllerSelection neighbour = sel;
         // Walks along each direction to the first selectable button; if none is found, the
         // original link is kept.
-        while (n.up != null)
+        while (neighbour.up != null)
         {
-           n = n.up;
-           if (n.selectable)
+           neighbour = neighbour.up;
+           if (neighbour.selectable)
            {
-                sel.up = n;
+                sel.up = neighbour;
                 break;
            }
         }
-        n = sel;
-        while (n.down != null)
+        neighbour = sel;
+        while (neighbour.down != null)
         {
-            n = n.down;
-            if (n.selectable)
+            neighbour = neighbour.down;
+            if (neighbour.selectable)
             {
-                sel.down = n;
+                sel.down = neighbour;
                 break;
             }
         }
-        n = sel;
-        while (n.left != null)
+        neighbour = sel;
+        while (neighbour.left != null)
         {
-            n = n.left;
-            if (n.selectable)
+            neighbour = neighbour.left;
+            if (neighbour.selectable)
             {
-                sel.left = n;
+                sel.left = neighbour;
                 break;
             }
         }
-        n = sel;
-        while (n.right != null)
+        neighbour = sel;
+        while (neighbour.right != null)
         {
-            n = n.right;
-            if (n.selectable)
+            neighbour = neighbour.right;
+            if (neighbour.selectable)
             {
-                sel.right = n;
+                sel.right = neighbour;
                 break;
             }
         }

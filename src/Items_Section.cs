@@ -113,7 +113,7 @@ public class Items_Section : MonoBehaviour {
 			}
 		}
 
-        ControllerSelection c, itemDescriptionSelection = null;
+        ControllerSelection buttonSelection, itemDescriptionSelection = null;
         if (isCostumesSection)
             itemDescriptionSelection = GameObject.Find("EquipButton").GetComponent<ControllerSelection>();
         else
@@ -123,17 +123,17 @@ public class Items_Section : MonoBehaviour {
         // edges, and up and down step by 3.
         for (int i = 0; i < buttons.Count; i++)
         {
-            c = buttons[i];
+            buttonSelection = buttons[i];
             if (i - 1 >= 0 && i % 3 != 0)
-                c.left = buttons[i - 1];
+                buttonSelection.left = buttons[i - 1];
             if (i + 1 < buttons.Count && i % 3 != 2)
-                c.right = buttons[i + 1];
+                buttonSelection.right = buttons[i + 1];
             if (i - 3 >= 0)
-                c.up = buttons[i - 3];
+                buttonSelection.up = buttons[i - 3];
             if (i + 3 < buttons.Count)
-                c.down = buttons[i + 3];
+                buttonSelection.down = buttons[i + 3];
             if (itemDescriptionSelection != null)
-                c.inside = itemDescriptionSelection;
+                buttonSelection.inside = itemDescriptionSelection;
         }
 
         // Reset drag panel position

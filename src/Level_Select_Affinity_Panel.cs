@@ -9,14 +9,14 @@ public class Level_Select_Affinity_Panel : MonoBehaviour {
     public void BindButton(GameObject button)
     {
         Level_Select_Character_Button characterButton = button.GetComponent<Level_Select_Character_Button>();
-        ControllerSelection panelSelection = button.GetComponent<ControllerSelection>();
+        ControllerSelection characterButtonSelection = button.GetComponent<ControllerSelection>();
         // Both affinity buttons report to the same character button, and backing out returns to
         // it.
         button1.GetComponent<Level_Select_Affinity_Button>().SetButtonCallback(characterButton);
         button2.GetComponent<Level_Select_Affinity_Button>().SetButtonCallback(characterButton);
 
-        button1.GetComponent<ControllerSelection>().back = panelSelection;
-        button2.GetComponent<ControllerSelection>().back = panelSelection;
+        button1.GetComponent<ControllerSelection>().back = characterButtonSelection;
+        button2.GetComponent<ControllerSelection>().back = characterButtonSelection;
     }
 
 	// Resets character button not clicked

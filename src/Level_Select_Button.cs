@@ -71,10 +71,10 @@ public class Level_Select_Button : MonoBehaviour {
 		// HACK - If you beat 2_1_9, unlock the levels that follow it
         if (levelName == "2_1_9")
         {
-            SGLevel temp = GM.SG.GetLevel(levelName);
-            if (temp.bestTime != -1)
+            SGLevel level = GM.SG.GetLevel(levelName);
+            if (level.bestTime != -1)
             {
-                GM.SG.UnlockNextLevels(temp);
+                GM.SG.UnlockNextLevels(level);
             }
         }
 

@@ -91,13 +91,13 @@ public class Level_Select_Character_Button : MonoBehaviour {
 					// already be a valid index, not -1.
 					Scene_Manager.instance.CharacterPrefabs[characterSlot] = character;
 					
-					Vector3 temp = affinityPanel.transform.position;
+					Vector3 panelPosition = affinityPanel.transform.position;
 					
 					// Stores the panel's original x so ReleaseAffinity can move it back after it
 					// was aligned under this slot.
-					panelXAxis = temp.x;
+					panelXAxis = panelPosition.x;
 					
-					affinityPanel.transform.position = new Vector3(transform.parent.position.x, temp.y, temp.z);
+					affinityPanel.transform.position = new Vector3(transform.parent.position.x, panelPosition.y, panelPosition.z);
 					
 					affinityPanel.gameObject.SetActive(false);
 					
@@ -140,8 +140,8 @@ public class Level_Select_Character_Button : MonoBehaviour {
 		charButton.color = new Color(0.2196f, 0.2078f, 0.1686f, 1.0f); //Actual values: (56, 53, 43)
 		
 		if (affinityPanel != null) {
-			Vector3 temp = affinityPanel.transform.position;
-			affinityPanel.transform.position = new Vector3(panelXAxis, temp.y, temp.z);
+			Vector3 panelPosition = affinityPanel.transform.position;
+			affinityPanel.transform.position = new Vector3(panelXAxis, panelPosition.y, panelPosition.z);
 			affinityPanel.gameObject.SetActive(true);
 			affinityPanel = null;
 		}

@@ -41,8 +41,8 @@ public class Shop_Item_List : MonoBehaviour {
     // the same number names the wave animation in BuyItem.
     shopKeeperNum = Random.Range(1, 6);
     
-    GameObject shplayer = (GameObject) Instantiate(Resources.Load("Shopkeeper" + shopKeeperNum));
-    shopkeeperSpriteAnim = shplayer.GetComponentInChildren<exSpriteAnimation>();
+    GameObject shopkeeper = (GameObject) Instantiate(Resources.Load("Shopkeeper" + shopKeeperNum));
+    shopkeeperSpriteAnim = shopkeeper.GetComponentInChildren<exSpriteAnimation>();
     
     itemListPanel = GetComponent<UIDraggablePanel>();
     originalPos = transform.localPosition;
@@ -122,12 +122,12 @@ public class Shop_Item_List : MonoBehaviour {
     GameObject item = NGUITools.AddChild(gameObject, ItemListingPrefab);
     item.transform.localPosition = new Vector3(20f, -y_offset, 0);
     
-    Shop_Item to_item = item.GetComponent<Shop_Item>();
-    to_item.itemList = this;
-    to_item.UpdateItem(sg_item);
+    Shop_Item shop_item = item.GetComponent<Shop_Item>();
+    shop_item.itemList = this;
+    shop_item.UpdateItem(sg_item);
     // Throws on a duplicate item id, since ids key the listing lookup used by selection and
     // buying.
-    items.Add(sg_item.id, to_item);
+    items.Add(sg_item.id, shop_item);
     orderedItems.Add(sg_item);
   }
   

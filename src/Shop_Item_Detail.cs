@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class Shop_Item_Detail : MonoBehaviour
 {
-	public const float SHAKE_AMMOUNT = 25.0f;
+	public const float SHAKE_AMOUNT = 25.0f;
 	public const float SHAKE_TIME = 0.25f;
 	
 	public UISprite uiNameBar;
@@ -115,7 +115,7 @@ public class Shop_Item_Detail : MonoBehaviour
 	public void Shake()
 	{
 		// Shakes 25 units along local x for 0.25 seconds.
-		iTween.ShakePosition(gameObject, iTween.Hash("x", SHAKE_AMMOUNT, "time", SHAKE_TIME, "isLocal", true));
+		iTween.ShakePosition(gameObject, iTween.Hash("x", SHAKE_AMOUNT, "time", SHAKE_TIME, "isLocal", true));
 	}
 	
 	/// <summary>

@@ -114,8 +114,7 @@ public class Shop_Item_List : MonoBehaviour {
   private void AddCategory(string name, float y_offset) {
     GameObject cat = NGUITools.AddChild(gameObject, ItemCategoryPrefab);
     cat.transform.localPosition = new Vector3(20f, -y_offset, 0);
-    UILabel cat_label = cat.GetComponentInChildren<UILabel>();
-    cat_label.text = name;
+    cat.GetComponentInChildren<UILabel>().text = name;
   }
   
   private void AddItem(SGItem sg_item, float y_offset) {

@@ -43,7 +43,7 @@ public class MainMenu_Fullscreen_Button : MonoBehaviour
         {
             // Entering fullscreen first sets the window to the desktop resolution, so fullscreen
             // starts at the monitor's current size.
-            Screen.SetResolution((int)Screen.currentResolution.width, (int)Screen.currentResolution.height, true);
+            Screen.SetResolution(Screen.currentResolution.width, Screen.currentResolution.height, true);
             Screen.fullScreen = true;
             RefreshLabel(true);
         }

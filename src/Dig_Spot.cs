@@ -38,14 +38,14 @@ public class Dig_Spot : MonoBehaviour {
 
 					Gold_Behavior gold = Instantiate(goldPrefab, 
 													transform.position + 
-													new Vector3((float)Random.Range(-20,20),
-																(float)Random.Range(-20,20),
-																(float)Random.Range(-20,20)),
+													new Vector3(Random.Range(-20,20),
+																Random.Range(-20,20),
+																Random.Range(-20,20)),
 													Quaternion.identity) as Gold_Behavior;
 
 					// Random.Range with ints excludes the upper bound, so each coin is worth 1 or
 					// 2.
-					gold.goldValue = Mathf.RoundToInt((float)Random.Range(1, 3));
+					gold.goldValue = Mathf.RoundToInt(Random.Range(1, 3));
 
 				}
 

@@ -5,7 +5,7 @@ public class Movie_Controller : MonoBehaviour {
 	public string movTitle = "";
 	// Use this for initialization
 	void Awake () {
-		((MeshRenderer)GetComponent<MeshRenderer>()).enabled = false;
+		GetComponent<MeshRenderer>().enabled = false;
 	}
 	
 	void Start () {

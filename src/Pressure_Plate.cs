@@ -47,7 +47,7 @@ public class Pressure_Plate : ManualActivated_Behavior {
 
 		Charge_Behavior cb = other.GetComponent<Charge_Behavior>();
 		// Charges in state 4 do not press the plate.
-		if ((cb != null) && (cb.stateMachine.state == 4)) {
+		if ((cb != null) && (cb.stateMachine.state == Player_Movement.STATE_POWER_ACTIVE)) {
 			return;
 		}
 

@@ -42,7 +42,7 @@ public class Wall_Behavior : MonoBehaviour
 	{
 		// Emits one leaf per physics step while the selected character is on the Tunnel layer with
 		// state 3.
-		if (overDirt && (Character_Selector.selectedCharacter.gameObject.layer == tunnelLayer) && Character_Selector.selectedCharacter.state == 3)
+		if (overDirt && (Character_Selector.selectedCharacter.gameObject.layer == tunnelLayer) && Character_Selector.selectedCharacter.state == Player_Movement.STATE_MOVING)
 		{
 			leaves.Emit(1);
 		}

@@ -14,13 +14,13 @@ public class LavaBubble_Behavior : MonoBehaviour {
 	private void Start () {
 		bubbleSprite = GetComponent<exSprite>();
 
-		Collider[] cs = Physics.OverlapSphere(transform.position, 1f, waterMask);
+		Collider[] overlaps = Physics.OverlapSphere(transform.position, 1f, waterMask);
 
-		if (cs.Length > 0) {
+		if (overlaps.Length > 0) {
 
 			// Reparents to the water's root so the bubble moves and toggles with it; the first hit
 			// is used.
-			transform.parent = cs[0].transform.root;
+			transform.parent = overlaps[0].transform.root;
 		}
 	}
 	

@@ -4,14 +4,14 @@ public class Timer_Behavior : MonoBehaviour {
 
     private static bool timerStopped;
 	public float timer;
-    private UILabel Timer;
+    private UILabel timerLabel;
 
     // Display time
     private string displayText = string.Empty;
 	
 	void Start ()
 	{
-        Timer = GetComponent<UILabel>();
+        timerLabel = GetComponent<UILabel>();
         // Static, and stopped on every Start, so a speed run times only after StartTimer has been
         // called.
         timerStopped = true;
@@ -26,22 +26,22 @@ public class Timer_Behavior : MonoBehaviour {
         timer += Time.deltaTime;
 		
 		// Seconds format a bit more complicated
-		string newSec1 = ((int)(timer / 60)).ToString();
-		string newSec2 = (timer).ToString();
+		string minutes = ((int)(timer / 60)).ToString();
+		string seconds = (timer).ToString();
 		// Pads seconds below 10 with a leading 0, so 125.4 gives "2:05". Exactly 10 seconds also
 		// gets padded and shows "010".
-		if (timer - int.Parse(newSec1) * 60 > 10)
+		if (timer - int.Parse(minutes) * 60 > 10)
 		{
-			newSec2 = ((int)(timer - int.Parse(newSec1) * 60)).ToString();
+			seconds = ((int)(timer - int.Parse(minutes) * 60)).ToString();
 		}
 		else
 		{
-			newSec2 = "0" + ((int)(timer - int.Parse(newSec1) * 60)).ToString();
+			seconds = "0" + ((int)(timer - int.Parse(minutes) * 60)).ToString();
 		}
 		
         // Set label text to current time passed
-		displayText = newSec1 + ":" + newSec2;
-		Timer.text = displayText;
+		displayText = minutes + ":" + seconds;
+		timerLabel.text = displayText;
 	}
 
     // Ends the timer

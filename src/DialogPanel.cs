@@ -241,14 +241,14 @@ public class DialogPanel : MonoBehaviour
 				{
 					// Reward amount must be an integer string; int.Parse throws otherwise, and a
 					// negative amount removes gold or items.
-					int num = int.Parse(line[2]);
+					int amount = int.Parse(line[2]);
 					if(line[1] == "gold")
 					{
-						GM.SG.Gold += num;
+						GM.SG.Gold += amount;
 					}
 					else
 					{
-						GM.SG.GiveRemoveItem(line[1], num);
+						GM.SG.GiveRemoveItem(line[1], amount);
 					}
 				}
 			}
@@ -390,10 +390,10 @@ public class DialogPanel : MonoBehaviour
 					Achievements.PoeQuestCompleted();
 				}
 				
-				Cake_Count cc = FindObjectOfType(typeof(Cake_Count)) as Cake_Count;
-				if(cc != null)
+				Cake_Count cakeCounter = FindObjectOfType(typeof(Cake_Count)) as Cake_Count;
+				if(cakeCounter != null)
 				{
-					cc.SendMessage("EndLevel");
+					cakeCounter.SendMessage("EndLevel");
 				}
 			}
 		}

@@ -14,11 +14,11 @@ public class Gold_Counter_Behavior : MonoBehaviour {
 	
   void Update () {
     // Polled every frame; the label is rewritten only when gold changes.
-    int c = GM.SG.Gold;
-    if (goldcount != c)
+    int gold = GM.SG.Gold;
+    if (goldcount != gold)
     {
-      goldcount = c;
-      label.text = "$" + c;
+      goldcount = gold;
+      label.text = "$" + gold;
     }
   } 
 }

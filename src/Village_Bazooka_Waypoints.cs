@@ -52,8 +52,8 @@ public class Village_Bazooka_Waypoints : MonoBehaviour {
 			StartCoroutine(StartWalking());
 
 			if(Input_Manager.useWaypoints) {
-				GameObject obj = Instantiate(Resources.Load("UI Tut (2D)"), new Vector3(0,4000f,0), Quaternion.identity) as GameObject;
-				obj.name = "UI Tut (2D)";
+				GameObject tutorialUI = Instantiate(Resources.Load("UI Tut (2D)"), new Vector3(0,4000f,0), Quaternion.identity) as GameObject;
+				tutorialUI.name = "UI Tut (2D)";
 			}
 		}
 	}

@@ -32,8 +32,8 @@ public class Zone_Out_Trigger : MonoBehaviour
 		// Cake_Count must exist in the scene.
 		if (levelName == "final")
 		{
-			Cake_Count cc = FindObjectOfType(typeof(Cake_Count)) as Cake_Count;
-			cc.SendMessage("EndLevelFinal", newLevel);
+			Cake_Count cakeCounter = FindObjectOfType(typeof(Cake_Count)) as Cake_Count;
+			cakeCounter.SendMessage("EndLevelFinal", newLevel);
 		}
 		else
 		{

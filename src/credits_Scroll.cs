@@ -11,11 +11,11 @@ public class Credits_Scroll : MonoBehaviour
 	private bool paused;
 	private bool scrolling;
 	
-	private UIDraggablePanel dp;
+	private UIDraggablePanel draggablePanel;
 
 	void Start()
 	{
-		dp = GetComponent<UIDraggablePanel>();
+		draggablePanel = GetComponent<UIDraggablePanel>();
         credits = transform.GetChild(0).gameObject;
         // A 19000-unit tween over 190 s scrolls 100 units per second.
         tp = TweenPosition.Begin(credits, 190, credits.transform.localPosition + Vector3.up * 19000f);
@@ -37,12 +37,12 @@ public class Credits_Scroll : MonoBehaviour
 		}
 		
 		// Any drag momentum pauses the tween, and it resumes once the momentum is zero.
-		if ((dp.currentMomentum != Vector3.zero) && !paused)
+		if ((draggablePanel.currentMomentum != Vector3.zero) && !paused)
 		{
 			scrolling = true;
 			PauseScroll();
 		}
-		else if (paused && scrolling && dp.currentMomentum == Vector3.zero)
+		else if (paused && scrolling && draggablePanel.currentMomentum == Vector3.zero)
 		{
 			scrolling = false;
 			ResumeScroll();

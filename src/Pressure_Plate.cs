@@ -21,10 +21,10 @@ public class Pressure_Plate : ManualActivated_Behavior {
 	private AudioClip onDownSound;
 	private AudioClip offUpSound;
 
-	private int OCLayer;
+	private int obstructionCheckLayer;
 
 	private void Awake() {
-		OCLayer = LayerMask.NameToLayer("Dig_ObstructionCheck");
+		obstructionCheckLayer = LayerMask.NameToLayer("Dig_ObstructionCheck");
 	}
 
 	void Start () {
@@ -45,13 +45,13 @@ public class Pressure_Plate : ManualActivated_Behavior {
 
 	void OnTriggerStay (Collider other) {
 
-		Charge_Behavior cb = other.GetComponent<Charge_Behavior>();
+		Charge_Behavior charge = other.GetComponent<Charge_Behavior>();
 		// Charges in state 4 do not press the plate.
-		if ((cb != null) && (cb.stateMachine.state == Player_Movement.STATE_POWER_ACTIVE)) {
+		if ((charge != null) && (charge.stateMachine.state == Player_Movement.STATE_POWER_ACTIVE)) {
 			return;
 		}
 
-		if (other.gameObject.layer == OCLayer) {
+		if (other.gameObject.layer == obstructionCheckLayer) {
 			return;
 		}
 

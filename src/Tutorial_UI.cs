@@ -23,7 +23,7 @@ public class Tutorial_UI : MonoBehaviour {
 	private GameObject trunk;
 	private Block_Glow blockGlow;
 	private GameObject groggnar;
-	private Vector3 grognarGUIPos;
+	private Vector3 groggnarGUIPos;
 	
 	public void Start () {
 		switch(stage)
@@ -142,8 +142,8 @@ public class Tutorial_UI : MonoBehaviour {
 	/// tutorial camera's space; z is zeroed so the hint stays on the UI plane.
 	/// </summary>
 	private void MoveDoubleTapToGroggnar(Vector3 offset) {
-		grognarGUIPos = tutCam.ScreenToWorldPoint(Camera.main.WorldToScreenPoint(groggnar.transform.position));
-		grognarGUIPos.z = 0;
-		doubleTap.transform.position = grognarGUIPos + offset;
+		groggnarGUIPos = tutCam.ScreenToWorldPoint(Camera.main.WorldToScreenPoint(groggnar.transform.position));
+		groggnarGUIPos.z = 0;
+		doubleTap.transform.position = groggnarGUIPos + offset;
 	}
 }

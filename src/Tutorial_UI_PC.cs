@@ -30,7 +30,7 @@ public class Tutorial_UI_PC : MonoBehaviour {
 	public GameObject[] anims;
 	
 	private GameObject block;
-	private Pressure_Plate pp;
+	private Pressure_Plate pressurePlate;
 	private GameObject trunk;
 	private GameObject groggnar;
 	
@@ -60,7 +60,7 @@ public class Tutorial_UI_PC : MonoBehaviour {
 			break;
 		case 20:		// wait for block to be activated
 			block = GameObject.Find("Block_0000");
-			pp = GameObject.Find("PressurePlate_pressure_plate").GetComponent<Pressure_Plate>();
+			pressurePlate = GameObject.Find("PressurePlate_pressure_plate").GetComponent<Pressure_Plate>();
 			break;
 		case 30:
 			groggnar =	GameObject.Find("Groggnar");
@@ -87,7 +87,7 @@ public class Tutorial_UI_PC : MonoBehaviour {
 			}
 			break;
 		case 20:	// waiting for player to near block and player to be activated	
-			if(pp.isActivated) {
+			if(pressurePlate.isActivated) {
 				// The player must be no more than 175 units right of the block; a player to the
 				// left always passes.
 				if (Character_Selector.selectedCharacter.tr.position.x-block.transform.position.x <= 175f) {
@@ -102,7 +102,7 @@ public class Tutorial_UI_PC : MonoBehaviour {
 				NGUITools.SetActive(anims[PULL], true);
 				stage = 22;
 			}
-			else if(!pp.isActivated || Character_Selector.selectedCharacter.tr.position.x-block.transform.position.x>175f)
+			else if(!pressurePlate.isActivated || Character_Selector.selectedCharacter.tr.position.x-block.transform.position.x>175f)
 			{
 				NGUITools.SetActive(anims[ACTION], false);
 				stage = 20;

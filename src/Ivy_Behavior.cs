@@ -7,13 +7,13 @@ public class Ivy_Behavior : MonoBehaviour {
 	private BoxCollider myCollider;
 	private ObstructionCheck check;
 	
-	private Vector3 zDepth;
-	private Vector3 offsetDepth;
+	private Vector3 grownPos;
+	private Vector3 witheredPos;
 
 	/// <summary>
 	/// Counts overlapping Wither requests; the ivy regrows only when all have been released.
 	/// </summary>
-	private int activated;
+	private int witherCount;
 
 	private AudioClip shrinkSnd;
 	private AudioClip growSnd;
@@ -32,43 +32,43 @@ public class Ivy_Behavior : MonoBehaviour {
 
 	private void Start() {
 		// Resting position, restored on grow or disable.
-		zDepth = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+		grownPos = new Vector3(transform.position.x, transform.position.y, transform.position.z);
 		// Pushed 850 units deeper while withered so it draws behind and leaves the play depth.
-		offsetDepth = new Vector3(transform.position.x, 
+		witheredPos = new Vector3(transform.position.x, 
 		                          transform.position.y, 
 		                          transform.position.z + 850f);
 	}
 
 	public void Wither () {
-		activated++;
+		witherCount++;
 
-		if (activated == 1) {
+		if (witherCount == 1) {
 			myCollider.isTrigger = true;
 			gameObject.layer = 0;
 			spriteAnimation.Play ("IvyShrink");
 			GM.SM.PlayEffectOnce(shrinkSnd, false, true, 1);
-			transform.position = offsetDepth;
+			transform.position = witheredPos;
 		}
 	}
 
 	public IEnumerator Grow () {
-		activated--;
+		witherCount--;
 
-		if (activated == 0) {
+		if (witherCount == 0) {
 			// Claims a count while waiting for the cell to clear, so a Wither arriving meanwhile
 			// keeps the ivy down once the wait ends.
-			activated++;
+			witherCount++;
 
 			while (check.IsBlockDetected()) {
 				yield return new WaitForSeconds(0.01f);
 			}
 
-			activated--;
+			witherCount--;
 
-			if (activated <= 0) {
+			if (witherCount <= 0) {
 				spriteAnimation.Play ("IvyGrow");
 				GM.SM.PlayEffectOnce(growSnd, false, true, 1);
-				transform.position = zDepth;
+				transform.position = grownPos;
 				gameObject.layer = LayerMask.NameToLayer ("Trap");
 				// The collider becomes solid only after a short delay, letting anything inside
 				// still get SpikesDie first.
@@ -76,24 +76,24 @@ public class Ivy_Behavior : MonoBehaviour {
 			}
 		}
 
-		if (activated < 0) {
-			activated = 0;
+		if (witherCount < 0) {
+			witherCount = 0;
 		}
 	}
 
 	public void OnDisable () {
-		if (activated > 0) {
+		if (witherCount > 0) {
 			spriteAnimation.Stop();
 			spriteAnimation.SetDefaultSprite();
-			transform.position = zDepth;
+			transform.position = grownPos;
 		}
 	}
 
 	public void OnEnable () {
 		// Re-enabling while withered resets the ivy to grown, since OnDisable already moved it
 		// back.
-		if (activated > 0) {
-			activated = 0;
+		if (witherCount > 0) {
+			witherCount = 0;
 			gameObject.layer = LayerMask.NameToLayer ("Trap");
 			StartCoroutine(TriggerRoutine());
 		}
@@ -102,7 +102,7 @@ public class Ivy_Behavior : MonoBehaviour {
 	private IEnumerator TriggerRoutine () {
 	
 		yield return new WaitForSeconds(0.2f);
-		if (activated <= 0) {
+		if (witherCount <= 0) {
 			myCollider.isTrigger = false;
 		}
 
@@ -110,7 +110,7 @@ public class Ivy_Behavior : MonoBehaviour {
 
 	public void OnTriggerStay (Collider other) {
 		// Withered ivy or an obstructed cell kills nothing.
-		if ((activated > 0) || check.IsBlockDetected()) {
+		if ((witherCount > 0) || check.IsBlockDetected()) {
 			return;
 		}
 

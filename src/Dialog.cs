@@ -45,13 +45,13 @@ public class Dialog
 
 	static void InitializeDialogLibrary() 
 	{ 
-		TextAsset ta = Resources.Load<TextAsset>("Dialogs/dialogs_" + Localization.instance.currentLanguage);
-		if(ta == null) {
-			ta = Resources.Load<TextAsset>("Dialogs/dialogs_English");
+		TextAsset dialogsAsset = Resources.Load<TextAsset>("Dialogs/dialogs_" + Localization.instance.currentLanguage);
+		if(dialogsAsset == null) {
+			dialogsAsset = Resources.Load<TextAsset>("Dialogs/dialogs_English");
 		}
 		
 		dialogsXML = new XmlDocument();
-        dialogsXML.LoadXml (ta.text);
+        dialogsXML.LoadXml (dialogsAsset.text);
 	}
 	
 	/* End Static Methods */
@@ -131,11 +131,11 @@ public class Dialog
 				lines.Add(new string[]{"E", node.Attributes["id"].Value});
 			}
 			else if(node.Name == "Sound") {
-				string onmusic = "false";
+				string overMusic = "false";
 				if(node.Attributes["overmusic"] != null) {
-					onmusic = node.Attributes["overmusic"].Value;
+					overMusic = node.Attributes["overmusic"].Value;
 				}
-				lines.Add(new string[]{"S", node.Attributes["id"].Value, onmusic});
+				lines.Add(new string[]{"S", node.Attributes["id"].Value, overMusic});
 				
 				// Each id is loaded once per dialog and shared by repeated Sound entries.
 				preloadAudioClip(node.Attributes["id"].Value);
@@ -151,22 +151,22 @@ public class Dialog
 			numLines++;
 		}
 		
-		SGPrereq p;
+		SGPrereq prereq;
 		XmlNodeList prereqNodes = dialogNode.SelectNodes("Prereq");
 		foreach(XmlNode node in prereqNodes) {
-			p = new SGPrereq();
-			p.id = node.Attributes["id"].Value;
+			prereq = new SGPrereq();
+			prereq.id = node.Attributes["id"].Value;
 			// A leading "!" inverts the prereq: "!x" becomes id "x" with inverse set.
-			if(p.id.StartsWith("!")) {
-				p.id = p.id.Substring(1);
-				p.inverse = true;
+			if(prereq.id.StartsWith("!")) {
+				prereq.id = prereq.id.Substring(1);
+				prereq.inverse = true;
 			}
 			
 			if(node.Attributes["count"] != null) {
 				// A count that is not numeric throws.
-				p.count = int.Parse(node.Attributes["count"].Value);
+				prereq.count = int.Parse(node.Attributes["count"].Value);
 			}
-			prereqs.Add(p);
+			prereqs.Add(prereq);
 		}
 	}
 	

@@ -211,34 +211,34 @@ public class Cutscene_Manager : MonoBehaviour {
 			dialog.Reset();
 			
 			// process every line of the dialog
-			string[] lineobj = dialog.NextLine();
+			string[] line = dialog.NextLine();
 			
-			while(lineobj != null)
+			while(line != null)
 			{
 				// if it's an add/remove instruction then process that instruction
-				if(lineobj[0] == "R")
+				if(line[0] == "R")
 				{
 					// A reward line reads [type, item or "gold", amount]; the amount may be
 					// negative to remove items, and a malformed number makes int.Parse throw.
-					int p = int.Parse(lineobj[2]);
-					if(lineobj[1] == "gold")
+					int amount = int.Parse(line[2]);
+					if(line[1] == "gold")
 					{
-						GM.SG.Gold += p;
+						GM.SG.Gold += amount;
 					}
 					else
 					{
-						GM.SG.GiveRemoveItem (lineobj[1], p);
+						GM.SG.GiveRemoveItem (line[1], amount);
 					}
 				}
 				
 				// otherwise if it's an event trigger, handle the event trigger.
-				else if(lineobj[0] == "E")
+				else if(line[0] == "E")
 				{
-					GM.SG.TriggerEvent(lineobj[1]);
+					GM.SG.TriggerEvent(line[1]);
 				}
 				
 				// moving on to the next instruction, process that instruction
-				lineobj = dialog.NextLine();
+				line = dialog.NextLine();
 			}
 			
 			// once the dialog is skipped, trigger an event on the dialog ID, because the instructions will not be polled after the dialogs in this cutscene are exhausted.
@@ -430,19 +430,19 @@ public class Cutscene_Manager : MonoBehaviour {
 			// unityanimation instructions, triggers and plays a regular unity animation
 			case "unityanimation":
 				GameObject animObj = GameObject.Find(inst.option);
-				Animation animCompAnim = null;
+				Animation animComponent = null;
 				if (animObj != null)
 				{
-					animCompAnim = animObj.GetComponent<Animation>();
-					animCompAnim.Play();
+					animComponent = animObj.GetComponent<Animation>();
+					animComponent.Play();
 				}
 				else
 				{
 					Debug.Log("ERROR - Could not find object with name: " + inst.option);	
 				}
 				// A delay of -1 waits for the clip length of the named object, if it was found.
-				if (inst.delay == -1 && animCompAnim != null)
-					instructionDelay = animCompAnim.clip.length;
+				if (inst.delay == -1 && animComponent != null)
+					instructionDelay = animComponent.clip.length;
 				else
 					instructionDelay = inst.delay;
 				break;
@@ -450,11 +450,11 @@ public class Cutscene_Manager : MonoBehaviour {
 			// stopparticles instructions, stops an instance of particle system rendering.
 			case "stopparticles":
 				GameObject particleCompObj = GameObject.Find(inst.option);
-				ParticleSystem prtComp = null;
+				ParticleSystem particles = null;
 				if (particleCompObj != null)
 				{
-					prtComp = particleCompObj.GetComponent<ParticleSystem>();
-					prtComp.Stop();
+					particles = particleCompObj.GetComponent<ParticleSystem>();
+					particles.Stop();
 				}
 				else
 				{
@@ -528,37 +528,37 @@ public class Cutscene_Manager : MonoBehaviour {
 	{
 		// locate all the spawns in the scene and spawn the corresponding character, place him on the spawn, then remove the spawn
 		GameObject[] spawns = GameObject.FindGameObjectsWithTag("Spawn");
-		string name;
+		string characterName;
 		GameObject prefab = null;
 		foreach(GameObject spawn in spawns)
 		{
 			// Spawn objects are expected to carry a fixed 14 character prefix before the character
 			// name; a shorter name makes Substring throw.
-			name = spawn.name.Substring(14);
-			if (name == "niko")
+			characterName = spawn.name.Substring(14);
+			if (characterName == "niko")
 			{
 				prefab = Resources.Load<GameObject>("Characters/Niko_Normal");
 			}
 			else
 			{
-				prefab = Resources.Load<GameObject>("Characters/" + name);
+				prefab = Resources.Load<GameObject>("Characters/" + characterName);
 			}
 			
 			if(prefab != null)
 			{
 				// Two spawns with the same character name make Characters.Add throw.
-				Characters.Add(name,SpawnCharacter (prefab,spawn.transform.position));
+				Characters.Add(characterName,SpawnCharacter (prefab,spawn.transform.position));
 				// The first character spawned becomes the camera target unless something already
 				// set one.
 				if(camFollow.followTransform == null)
 				{
-					camFollow.followTransform = Characters[name].go.transform;
+					camFollow.followTransform = Characters[characterName].go.transform;
 				}
 				Destroy(spawn);
 			}
 			else
 			{		
-				Debug.Log("ERROR - Could not find appropriate character prefab - " + name);
+				Debug.Log("ERROR - Could not find appropriate character prefab - " + characterName);
 			}
 		}
 		
@@ -662,14 +662,14 @@ public class Cutscene_Manager : MonoBehaviour {
 		GameObject newCharacter = (GameObject)Instantiate (character, position, Quaternion.identity);
 		newCharacter.name = character.name;
 		
-		CutsceneCharacter cucC = new CutsceneCharacter();
-		cucC.go = newCharacter;
-		cucC.tr = newCharacter.transform;
-		cucC.controller = newCharacter.GetComponent<CharacterController>();
-		cucC.anim = newCharacter.GetComponentInChildren<Animate_Character>();
+		CutsceneCharacter cutsceneCharacter = new CutsceneCharacter();
+		cutsceneCharacter.go = newCharacter;
+		cutsceneCharacter.tr = newCharacter.transform;
+		cutsceneCharacter.controller = newCharacter.GetComponent<CharacterController>();
+		cutsceneCharacter.anim = newCharacter.GetComponentInChildren<Animate_Character>();
 		// Moves the character by its controller centre so that the centre, not the pivot, lands on
 		// the spawn point.
-		newCharacter.transform.Translate(-cucC.controller.center);
+		newCharacter.transform.Translate(-cutsceneCharacter.controller.center);
 		
 		MonoBehaviour[] monobehaviours = newCharacter.GetComponents<MonoBehaviour>();
 		for (int i = 0; i < monobehaviours.Length; i++)
@@ -678,7 +678,7 @@ public class Cutscene_Manager : MonoBehaviour {
 			// cutscene drives it.
 			monobehaviours[i].enabled = false;	
 		}
-		return cucC;
+		return cutsceneCharacter;
 	}
 	
 	public void OnDestroy()

@@ -120,7 +120,7 @@ public class Cutscene_Manager : MonoBehaviour {
 	}
 	
 	// function that returns true the current cutscene is using custom music
-	public bool currentCustsceneHasCustomMusic()
+	public bool currentCutsceneHasCustomMusic()
 	{
 		return currentCutscene.customMusic;	
 	}

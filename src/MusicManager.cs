@@ -78,7 +78,7 @@ public class MusicManager : MonoBehaviour
 			string currLvlName = Application.loadedLevelName;
 			// In the cutscene scene the cutscene manager may own the music, so nothing is started
 			// here.
-			if (currLvlName == "cutscene" && Cutscene_Manager.instance.currentCustsceneHasCustomMusic()){
+			if (currLvlName == "cutscene" && Cutscene_Manager.instance.currentCutsceneHasCustomMusic()){
 				//skip this routine if the music contains a custom cutscene entry - the system will take control of music play...
 			}
 			else 

@@ -227,10 +227,10 @@ public class Generate_Level : MonoBehaviour
 		for (int i = 0; i < 4; i++)
 		{
 			//get tilesets in order
-			XmlNode tileset1 = mapnodelist_tilesets[i];
+			XmlNode tilesetNode = mapnodelist_tilesets[i];
 
 			//get tiles from tileset
-			XmlNodeList tile_list = tileset1.SelectNodes("tile");
+			XmlNodeList tile_list = tilesetNode.SelectNodes("tile");
 
 			foreach (XmlNode tile_node in tile_list)
 			{
@@ -241,9 +241,9 @@ public class Generate_Level : MonoBehaviour
 
 				tt = new TilesetTile();
 				tt.name = tilename;
-				tt.tileset = tileset1.Attributes["name"].Value;
-				tt.width = int.Parse(tileset1.Attributes["tilewidth"].Value);
-				tt.height = int.Parse(tileset1.Attributes["tileheight"].Value);
+				tt.tileset = tilesetNode.Attributes["name"].Value;
+				tt.width = int.Parse(tilesetNode.Attributes["tilewidth"].Value);
+				tt.height = int.Parse(tilesetNode.Attributes["tileheight"].Value);
 				tileset.Add(tt);
 			}
 
@@ -252,7 +252,7 @@ public class Generate_Level : MonoBehaviour
 		map = new MapTile[mapWidth, mapHeight][];
 		tunnelMap = new MapTile[mapWidth, mapHeight];
 		MapTile mt = null;
-		int x; int y; int layerind;
+		int x; int y; int gid;
 		XmlNodeList maptilenodelist_dataTile;
 		XmlNode maptilenode_dataTile;
 
@@ -290,15 +290,15 @@ public class Generate_Level : MonoBehaviour
 					// width*height tiles throws here.
 					maptilenode_dataTile = maptilenodelist_dataTile[y * mapWidth + x];
 					tilename = maptilenode_dataTile.Attributes["gid"].Value;
-					layerind = int.Parse(tilename);
+					gid = int.Parse(tilename);
 					// Gid 0 means an empty cell, and it leaves the slot null.
-					if (layerind != 0)
+					if (gid != 0)
 					{
 						mt = new MapTile();
 						mt.x = x;
 						mt.y = y;
 						mt.layer = (int)layer;
-						mt.id = layerind;
+						mt.id = gid;
 						mt.type = tileset[mt.id];
 						mt.prefab = GetPrefabByTileName(mt.type.name);
 
@@ -318,14 +318,14 @@ public class Generate_Level : MonoBehaviour
 									int locX = x + i; int locY = y + j;
 									if (locX >= 0 && locX < mapWidth && locY >= 0 && locY < mapHeight && tunnelMap[locX, locY] == null)
 									{
-										MapTile suroundingTile = new MapTile();
-										suroundingTile.layer = mt.layer;
-										suroundingTile.id = -1;
-										suroundingTile.prefab = tunnelPrefab;
-										suroundingTile.x = locX;
-										suroundingTile.y = locY;
+										MapTile surroundingTile = new MapTile();
+										surroundingTile.layer = mt.layer;
+										surroundingTile.id = -1;
+										surroundingTile.prefab = tunnelPrefab;
+										surroundingTile.x = locX;
+										surroundingTile.y = locY;
 
-										tunnelMap[locX, locY] = suroundingTile;
+										tunnelMap[locX, locY] = surroundingTile;
 									}
 								}
 							}
@@ -383,11 +383,11 @@ public class Generate_Level : MonoBehaviour
 		//objects
 		mapObjects = new Dictionary<string, MapObject>(20);
 		MapObject mo;
-		int i2;
+		int groupIndex;
 		XmlNodeList XN_objectList;
-		for (i2 = 1; i2 < mapnodelist_objectGroup.Count; i2++)
+		for (groupIndex = 1; groupIndex < mapnodelist_objectGroup.Count; groupIndex++)
 		{
-			XN_objectList = mapnodelist_objectGroup[i2].SelectNodes("object");
+			XN_objectList = mapnodelist_objectGroup[groupIndex].SelectNodes("object");
 			foreach (XmlNode XNObj in XN_objectList)
 			{
 				mo = new MapObject();

@@ -452,15 +452,15 @@ public class Generate_Level : MonoBehaviour
 	void GenerateBackground()
 	{
 		Transform binBackground = (new GameObject("Background_Bin")).transform;
-		GameObject bTemp;
+		GameObject backgroundTile;
 		// Background tiles are placed every 3 cells with a margin of 12 rows and 15 columns beyond
 		// the map, so the edges stay covered while the camera moves.
 		for (int j = -12; j <= mapHeight + 12; j += 3)
 		{
 			for (int i = -15; i <= mapWidth + 15; i += 3)
 			{
-				bTemp = GenerateOneTileOrObject(i, j, GetPrefabByTileName(this.bgPrefabNames[world]), true, GM.groundHeight + (3 * GM.yAxisGridSize));
-				bTemp.transform.parent = binBackground;
+				backgroundTile = GenerateOneTileOrObject(i, j, GetPrefabByTileName(this.bgPrefabNames[world]), true, GM.groundHeight + (3 * GM.yAxisGridSize));
+				backgroundTile.transform.parent = binBackground;
 			}
 		}
 	}
@@ -597,10 +597,10 @@ public class Generate_Level : MonoBehaviour
 				if(obj.properties.ContainsKey("respawn"))
 				{
 					po.respawn = true;
-					float outf;
-					if(float.TryParse(obj.properties["respawn"], NumberStyles.Float, CultureInfo.InvariantCulture, out outf))
+					float respawnTime;
+					if(float.TryParse(obj.properties["respawn"], NumberStyles.Float, CultureInfo.InvariantCulture, out respawnTime))
 					{
-						po.respawnTimer = outf;
+						po.respawnTimer = respawnTime;
 					}
 					else
 					{
@@ -661,10 +661,10 @@ public class Generate_Level : MonoBehaviour
 				if(obj.properties.ContainsKey("respawn"))
 				{
 					gd.respawn = true;
-					float outf;
-					if(float.TryParse(obj.properties["respawn"], NumberStyles.Float, CultureInfo.InvariantCulture, out outf))
+					float respawnTime;
+					if(float.TryParse(obj.properties["respawn"], NumberStyles.Float, CultureInfo.InvariantCulture, out respawnTime))
 					{
-						gd.respawnTimer = outf;
+						gd.respawnTimer = respawnTime;
 					}
 					else
 					{
@@ -678,10 +678,10 @@ public class Generate_Level : MonoBehaviour
 				if(obj.properties.ContainsKey("respawn"))
 				{
 					gb.respawn = true;
-					float outf;
-					if(float.TryParse(obj.properties["respawn"], NumberStyles.Float, CultureInfo.InvariantCulture, out outf))
+					float respawnTime;
+					if(float.TryParse(obj.properties["respawn"], NumberStyles.Float, CultureInfo.InvariantCulture, out respawnTime))
 					{
-						gb.respawnTimer = outf;
+						gb.respawnTimer = respawnTime;
 					}
 					else
 					{
@@ -754,11 +754,11 @@ public class Generate_Level : MonoBehaviour
 			}
 			else if (obj.prefab.name == "LavaBubble")
 			{
-				Random_Animation_EXFrame ct = obj.go.GetComponentInChildren<Random_Animation_EXFrame>();
+				Random_Animation_EXFrame randomFrame = obj.go.GetComponentInChildren<Random_Animation_EXFrame>();
 
 				if(obj.properties.ContainsKey("delay"))
 				{
-					ct.delay = float.Parse(obj.properties["delay"], CultureInfo.InvariantCulture);
+					randomFrame.delay = float.Parse(obj.properties["delay"], CultureInfo.InvariantCulture);
 				}
 				obj.tr.Translate(0, 0, GM.yAxisGridSize * 2f);
 			}

@@ -827,8 +827,8 @@ public class Generate_Level : MonoBehaviour
 		Transform binDirt = (new GameObject("Dirt_Bin")).transform;
 		Transform binTunnel = (new GameObject("Tunnel_Bin")).transform;
 
-		MapTile t; MapTile t2;
-		GameObject goTemp;
+		MapTile tile; MapTile tileBelow;
+		GameObject overlapTile;
 
 		for (int y = 0; y < mapHeight; y++)
 		{
@@ -836,34 +836,34 @@ public class Generate_Level : MonoBehaviour
 			{
 				for (int layer = 0; layer < numLayers; layer++)
 				{
-					t = map[x, y][layer];
-					if (t != null)
+					tile = map[x, y][layer];
+					if (tile != null)
 					{
-						if (t.prefab.name.StartsWith("Ground"))
+						if (tile.prefab.name.StartsWith("Ground"))
 						{
-							t.go = GenerateOneTileOrObject(x, y, t.prefab, true, GM.groundHeight, t.type.name);
+							tile.go = GenerateOneTileOrObject(x, y, tile.prefab, true, GM.groundHeight, tile.type.name);
 						}
-						else if (t.prefab.name.Contains("cliff_"))
+						else if (tile.prefab.name.Contains("cliff_"))
 						{
-							t.go = GenerateOneTileOrObject(x, y, t.prefab, true, GM.groundHeight);
+							tile.go = GenerateOneTileOrObject(x, y, tile.prefab, true, GM.groundHeight);
 						}
-						else if (t.prefab.name == "Dirt Path")
+						else if (tile.prefab.name == "Dirt Path")
 						{
-							t.go = GenerateOneTileOrObject(x, y, t.prefab, true, GM.groundHeight + GM.yAxisGridSize, t.type.name);
+							tile.go = GenerateOneTileOrObject(x, y, tile.prefab, true, GM.groundHeight + GM.yAxisGridSize, tile.type.name);
 						}
 						else
 						{
-							t.go = GenerateOneTileOrObject(x, y, t.prefab, true);
-							t.sprite = t.go.GetComponent<exSprite>();
+							tile.go = GenerateOneTileOrObject(x, y, tile.prefab, true);
+							tile.sprite = tile.go.GetComponent<exSprite>();
 						}
-						t.tr = t.go.transform;
+						tile.tr = tile.go.transform;
 
-						goTemp = null;
+						overlapTile = null;
 
-						if (t.prefab.name.StartsWith(world_prefix + "wall"))
+						if (tile.prefab.name.StartsWith(world_prefix + "wall"))
 						{
-							t.tr.parent = binWall;
-							Wall_Behavior wb = t.go.GetComponent<Wall_Behavior>();
+							tile.tr.parent = binWall;
+							Wall_Behavior wb = tile.go.GetComponent<Wall_Behavior>();
 							if (wb != null)
 							{
 								// Reads the Dirt layer of the same cell, so the Tunnel layer must
@@ -881,172 +881,172 @@ public class Generate_Level : MonoBehaviour
 
 							// The map bounds come only from wall tiles and start at 0, so the
 							// bounds always include the origin.
-							minx = Mathf.Min(minx, t.tr.position.x - GM.xAxisGridSize / 2);
-							maxx = Mathf.Max(maxx, t.tr.position.x + GM.xAxisGridSize / 2);
-							miny = Mathf.Min(miny, t.tr.position.y - GM.yAxisGridSize / 2);
-							maxy = Mathf.Max(maxy, t.tr.position.y + GM.yAxisGridSize / 2);
+							minx = Mathf.Min(minx, tile.tr.position.x - GM.xAxisGridSize / 2);
+							maxx = Mathf.Max(maxx, tile.tr.position.x + GM.xAxisGridSize / 2);
+							miny = Mathf.Min(miny, tile.tr.position.y - GM.yAxisGridSize / 2);
+							maxy = Mathf.Max(maxy, tile.tr.position.y + GM.yAxisGridSize / 2);
 
-							if (t.prefab.name == world_prefix + "wall_repeater")
+							if (tile.prefab.name == world_prefix + "wall_repeater")
 							{
-								t.tr.Translate(0, 0, GM.yAxisGridSize * -2f);
+								tile.tr.Translate(0, 0, GM.yAxisGridSize * -2f);
 							}
-							else if (t.prefab.name == world_prefix + "wall_end")
+							else if (tile.prefab.name == world_prefix + "wall_end")
 							{
 								// A wall end with another wall directly below it (next row down in
 								// map order) gets an extra repeater piece, so the vertical run has
 								// no visible gap.
 								if (y + 1 < mapHeight)
 								{
-									t2 = map[x, y + 1][layer];
-									if (t2 != null && t2.prefab.name.StartsWith(world_prefix + "wall"))
+									tileBelow = map[x, y + 1][layer];
+									if (tileBelow != null && tileBelow.prefab.name.StartsWith(world_prefix + "wall"))
 									{
-										goTemp = GenerateOneTileOrObject(x, y, GetPrefabByTileName(world_prefix + "wall_repeater"), true);
-										goTemp.name = world_prefix + "wall_overlapping";
-										goTemp.transform.parent = binWall;
-										goTemp.transform.Translate(0, 0, GM.yAxisGridSize * -2f);
-										if (goTemp.GetComponent<Wall_Behavior>() != null)
+										overlapTile = GenerateOneTileOrObject(x, y, GetPrefabByTileName(world_prefix + "wall_repeater"), true);
+										overlapTile.name = world_prefix + "wall_overlapping";
+										overlapTile.transform.parent = binWall;
+										overlapTile.transform.Translate(0, 0, GM.yAxisGridSize * -2f);
+										if (overlapTile.GetComponent<Wall_Behavior>() != null)
 										{
-											goTemp.GetComponent<Wall_Behavior>().overDirt = wb.overDirt;
+											overlapTile.GetComponent<Wall_Behavior>().overDirt = wb.overDirt;
 										}
 									}
 								}
 
-								t.tr.Translate(0, 0, GM.yAxisGridSize * -.38f);
+								tile.tr.Translate(0, 0, GM.yAxisGridSize * -.38f);
 							}
 						}
-						else if (t.prefab.name == "Dirt Path")
+						else if (tile.prefab.name == "Dirt Path")
 						{
-							t.tr.parent = binDirt;
+							tile.tr.parent = binDirt;
 						}
-						else if (t.prefab.name.StartsWith("Ground"))
+						else if (tile.prefab.name.StartsWith("Ground"))
 						{
 							// Renames by the second underscore-separated part of the tile name,
 							// e.g. "ground_lava_end" gives "lava". A tile name without an
 							// underscore would throw here.
-							t.go.name = t.go.name.Replace("Ground", t.type.name.Split('_')[1]);
+							tile.go.name = tile.go.name.Replace("Ground", tile.type.name.Split('_')[1]);
 							// Water and lava stay out of the ground bin so the grouping pass below
 							// can collect them into per-body bins by their null parent.
-							if (!t.type.name.StartsWith("ground_water") && !t.type.name.StartsWith("ground_lava"))
+							if (!tile.type.name.StartsWith("ground_water") && !tile.type.name.StartsWith("ground_lava"))
 							{
-								t.tr.parent = binGround;
+								tile.tr.parent = binGround;
 							}
 
-							if (t.prefab.name == "Ground End")
+							if (tile.prefab.name == "Ground End")
 							{
 								if (y + 1 < mapHeight)
 								{
-									t2 = map[x, y + 1][layer];
-									if (t2 != null && t2.prefab.name.StartsWith("Ground"))
+									tileBelow = map[x, y + 1][layer];
+									if (tileBelow != null && tileBelow.prefab.name.StartsWith("Ground"))
 									{
 										// The overlap piece uses the tileset entry right after
 										// this one (id + 1). This relies on each "_end" tile being
 										// directly followed by its "_repeater" in the tileset, as
 										// with the ground names in the mapping table.
-										goTemp = GenerateOneTileOrObject(x, y + 0.5f, t.prefab, true, t.tr.position.z, tileset[t.id + 1].name);
-										goTemp.name = t.type.name.Split('_')[1] + " Overlapping";
-										goTemp.transform.parent = t.tr;
-										goTemp.transform.Translate(0, 0, -1);
+										overlapTile = GenerateOneTileOrObject(x, y + 0.5f, tile.prefab, true, tile.tr.position.z, tileset[tile.id + 1].name);
+										overlapTile.name = tile.type.name.Split('_')[1] + " Overlapping";
+										overlapTile.transform.parent = tile.tr;
+										overlapTile.transform.Translate(0, 0, -1);
 									}
 								}
 							}
-							else if (t.prefab.name == "Ground")
+							else if (tile.prefab.name == "Ground")
 							{
 								if (y + 1 < mapHeight)
 								{
-									t2 = map[x, y + 1][layer];
-									if (t2 != null && t2.prefab.name == "Ground End")
+									tileBelow = map[x, y + 1][layer];
+									if (tileBelow != null && tileBelow.prefab.name == "Ground End")
 									{
-										goTemp = GenerateOneTileOrObject(x, y + 0.5f, t.prefab, true, t.tr.position.z, t.type.name);
-										goTemp.name = t.type.name.Split('_')[1] + " Overlapping";
-										goTemp.transform.parent = t.tr;
-										goTemp.transform.Translate(0, 0, -1);
+										overlapTile = GenerateOneTileOrObject(x, y + 0.5f, tile.prefab, true, tile.tr.position.z, tile.type.name);
+										overlapTile.name = tile.type.name.Split('_')[1] + " Overlapping";
+										overlapTile.transform.parent = tile.tr;
+										overlapTile.transform.Translate(0, 0, -1);
 									}
 								}
 							}
 
-							if (t.type.name.StartsWith("ground_water"))
+							if (tile.type.name.StartsWith("ground_water"))
 							{
-								t.go.AddComponent<Water_Behavior>();
-								if (goTemp != null)
+								tile.go.AddComponent<Water_Behavior>();
+								if (overlapTile != null)
 								{
-									goTemp.AddComponent<Water_Behavior>();
+									overlapTile.AddComponent<Water_Behavior>();
 								}
 							}
-							else if (t.type.name.StartsWith("ground_lava"))
+							else if (tile.type.name.StartsWith("ground_lava"))
 							{
-								t.go.AddComponent<Water_Behavior>().isLava = true;
-								t.go.tag = "Lava";
-								if (goTemp != null)
+								tile.go.AddComponent<Water_Behavior>().isLava = true;
+								tile.go.tag = "Lava";
+								if (overlapTile != null)
 								{
-									goTemp.AddComponent<Water_Behavior>().isLava = true;
-									goTemp.tag = "Lava";
+									overlapTile.AddComponent<Water_Behavior>().isLava = true;
+									overlapTile.tag = "Lava";
 								}
 							}
-							else if (t.type.name.StartsWith("ground_pit"))
+							else if (tile.type.name.StartsWith("ground_pit"))
 							{
-								t.go.AddComponent<Pit_Behavior>();
-								if (goTemp != null)
+								tile.go.AddComponent<Pit_Behavior>();
+								if (overlapTile != null)
 								{
-									goTemp.AddComponent<Pit_Behavior>();
+									overlapTile.AddComponent<Pit_Behavior>();
 								}
 							}
 						}
 
-						if (t.layer == (int)TileLayer.Dark)
+						if (tile.layer == (int)TileLayer.Dark)
 						{
-							DarkTear_Behavior.DarkRealmObjects.Add(t.go);
-							t.go.SetActive(false);
-							if (goTemp != null)
+							DarkTear_Behavior.DarkRealmObjects.Add(tile.go);
+							tile.go.SetActive(false);
+							if (overlapTile != null)
 							{
-								DarkTear_Behavior.DarkRealmObjects.Add(goTemp);
-								goTemp.SetActive(false);
+								DarkTear_Behavior.DarkRealmObjects.Add(overlapTile);
+								overlapTile.SetActive(false);
 							}
 						}
-						else if (t.layer == (int)TileLayer.Light)
+						else if (tile.layer == (int)TileLayer.Light)
 						{
-							DarkTear_Behavior.LightRealmObjects.Add(t.go);
-							if (goTemp != null)
+							DarkTear_Behavior.LightRealmObjects.Add(tile.go);
+							if (overlapTile != null)
 							{
-								DarkTear_Behavior.LightRealmObjects.Add(goTemp);
+								DarkTear_Behavior.LightRealmObjects.Add(overlapTile);
 							}
 						}
 
 					}
 				}
 
-				MapTile tu = tunnelMap[x, y];
-				if (tu != null && tu.prefab != null)
+				MapTile tunnelTile = tunnelMap[x, y];
+				if (tunnelTile != null && tunnelTile.prefab != null)
 				{
-						tu.go = GenerateOneTileOrObject(x, y, tu.prefab, true);
-						tu.tr = tu.go.transform;
-						tu.tr.parent = binTunnel;
+						tunnelTile.go = GenerateOneTileOrObject(x, y, tunnelTile.prefab, true);
+						tunnelTile.tr = tunnelTile.go.transform;
+						tunnelTile.tr.parent = binTunnel;
 				}
 			}
 		}
-			Transform goWater;
-			int waterBins = 1;
+			Transform waterBin;
+			int waterBinNumber = 1;
 			for (int y = 0; y < mapHeight; y++)
 			{
 				for (int x = 0; x < mapWidth; x++)
 				{
 					for (int layer = 0; layer < numLayers; layer++)
 					{
-						t = map[x, y][layer];
-						if (t != null)
+						tile = map[x, y][layer];
+						if (tile != null)
 						{
 							// The "Water" tag is never set here, so it must come from the prefab.
 							// Lava gets its tag in the first pass, which therefore has to run
 							// before this grouping pass.
-							if (t.go.tag == "Water" || t.go.tag == "Lava")
+							if (tile.go.tag == "Water" || tile.go.tag == "Lava")
 							{
 								// Ground tiles for water and lava are deliberately left unparented
 								// in the first pass, so a null parent here marks a tile not yet
 								// claimed by any water bin.
-								if (t.tr.parent == null)
+								if (tile.tr.parent == null)
 								{
-									goWater = new GameObject("Water Bin " + waterBins.ToString()).transform;
-									SetParentForWaterNeighbors(t, goWater);
-									waterBins++;
+									waterBin = new GameObject("Water Bin " + waterBinNumber.ToString()).transform;
+									SetParentForWaterNeighbors(tile, waterBin);
+									waterBinNumber++;
 								}
 							}
 						}
@@ -1075,9 +1075,9 @@ public class Generate_Level : MonoBehaviour
 			{
 				go.layer = this.wallLayer;
 				Transform[] children = go.GetComponentsInChildren<Transform>();
-				foreach (Transform t in children)
+				foreach (Transform child in children)
 				{
-					t.gameObject.layer = this.wallLayer;
+					child.gameObject.layer = this.wallLayer;
 				}
 			}
 		}
@@ -1153,30 +1153,30 @@ public class Generate_Level : MonoBehaviour
 	/// tile that already has a parent stops the recursion, so each tile is visited once. A very
 	/// large connected body recurses once per tile.
 	/// </summary>
-	void SetParentForWaterNeighbors(MapTile t, Transform parent)
+	void SetParentForWaterNeighbors(MapTile tile, Transform parent)
 	{
-		if (t == null || ((t.go.tag != "Water" && t.go.tag != "Lava") || t.tr.parent != null))
+		if (tile == null || ((tile.go.tag != "Water" && tile.go.tag != "Lava") || tile.tr.parent != null))
 		{
 			return;
 		}
 
-		t.tr.parent = parent;
+		tile.tr.parent = parent;
 
-		if (t.x + 1 < mapWidth)
+		if (tile.x + 1 < mapWidth)
 		{
-			SetParentForWaterNeighbors(map[t.x + 1, t.y][t.layer], parent);
+			SetParentForWaterNeighbors(map[tile.x + 1, tile.y][tile.layer], parent);
 		}
-		if (t.x - 1 >= 0)
+		if (tile.x - 1 >= 0)
 		{
-			SetParentForWaterNeighbors(map[t.x - 1, t.y][t.layer], parent);
+			SetParentForWaterNeighbors(map[tile.x - 1, tile.y][tile.layer], parent);
 		}
-		if (t.y + 1 < mapHeight)
+		if (tile.y + 1 < mapHeight)
 		{
-			SetParentForWaterNeighbors(map[t.x, t.y + 1][t.layer], parent);
+			SetParentForWaterNeighbors(map[tile.x, tile.y + 1][tile.layer], parent);
 		}
-		if (t.y - 1 >= 0)
+		if (tile.y - 1 >= 0)
 		{
-			SetParentForWaterNeighbors(map[t.x, t.y - 1][t.layer], parent);
+			SetParentForWaterNeighbors(map[tile.x, tile.y - 1][tile.layer], parent);
 		}
 	}
 

@@ -80,7 +80,7 @@ public static class GM {
 	}
 	
 	private static string levelToLoad = string.Empty;
-	private static bool defferedLoad = false;
+	private static bool deferredLoad = false;
 	private static int levelToLoadIndex = -1;
 	
 	// load level wrappers that save and commit sg, play fade out music, and wait on a transition in level to be over
@@ -111,7 +111,7 @@ public static class GM {
 	public static void LoadLevel(string name)
 	{
 		// A load requested during a transition is dropped, not queued.
-		if (defferedLoad) return;
+		if (deferredLoad) return;
 		if(name != Application.loadedLevelName)
 		{
 			previousLevelIndex = Application.loadedLevel;
@@ -120,7 +120,7 @@ public static class GM {
 		levelToLoadIndex = -1;
 		if (BeforeLoadLevel() == true)
 		{
-			defferedLoad = true;
+			deferredLoad = true;
 			levelToLoad = name;
 		}
 		else
@@ -131,7 +131,7 @@ public static class GM {
 	
 	public static void LoadLevel(int index)
 	{
-		if (defferedLoad) return;
+		if (deferredLoad) return;
 		if(index != Application.loadedLevel)
 		{
 			previousLevelIndex = Application.loadedLevel;
@@ -141,7 +141,7 @@ public static class GM {
 		
 		if (BeforeLoadLevel() == true)
 		{
-			defferedLoad = true;
+			deferredLoad = true;
 			levelToLoadIndex = index;
 		}
 		else
@@ -188,7 +188,7 @@ public static class GM {
 	public static void DeferredLoadLevel()
 	{
 		SM.StopAllEffectLoops();
-		defferedLoad = false;
+		deferredLoad = false;
 		if(levelToLoad == string.Empty)
 			Application.LoadLevel (levelToLoadIndex);
 		else

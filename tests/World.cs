@@ -37,7 +37,7 @@ public static class World
 	public static void ResetGM()
 	{
 		GM.L = Localization.instance; GM.IM = Input_Manager.Instance; GM.SM = Sound_Manager.Instance; GM.paused = false; GM.mapBounds = new float[4];
-		typeof(GM).GetField("defferedLoad", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		typeof(GM).GetField("deferredLoad", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
 	}
 
 	/// <summary>An object with the given component, as the scene would hold it.</summary>

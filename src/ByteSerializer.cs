@@ -22,8 +22,7 @@ public class ByteSerializer {
 	}
 
 	public byte[] GetBytes() {
-		var tmp = _bytes.ToArray();
-		return tmp;
+		return _bytes.ToArray();
 	}
 
 	/// <summary>
@@ -70,40 +69,40 @@ public class ByteSerializer {
 
 	public bool GetBoolean() {
 		// Any byte other than 1 reads as false.
-		var tmp = _read[_marker] == 1;
+		var value = _read[_marker] == 1;
 		_marker++;
-		return tmp;
+		return value;
 	}
 
 	public double GetDouble() {
-		var tmp = BitConverter.ToDouble(_read, _marker);
+		var value = BitConverter.ToDouble(_read, _marker);
 		_marker += 8;
-		return tmp;
+		return value;
 	}
 
 	public float GetFloat() {
-		var tmp = BitConverter.ToSingle(_read, _marker);
+		var value = BitConverter.ToSingle(_read, _marker);
 		_marker += 4;
-		return tmp;
+		return value;
 	}
 
 	public int GetInt() {
-		var tmp = BitConverter.ToInt32(_read, _marker);
+		var value = BitConverter.ToInt32(_read, _marker);
 		_marker += 4;
-		return tmp;
+		return value;
 	}
 
 	public long GetLong() {
-		var tmp = BitConverter.ToInt64(_read, _marker);
+		var value = BitConverter.ToInt64(_read, _marker);
 		_marker += 8;
-		return tmp;
+		return value;
 	}
 
 	public string GetString() {
 		var len = BitConverter.ToInt32(_read, _marker);
 		_marker += 4;
-		var tmp = Encoding.UTF8.GetString(_read, _marker, len);
+		var value = Encoding.UTF8.GetString(_read, _marker, len);
 		_marker += len;
-		return tmp;
+		return value;
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Text;
 
 /// <summary>
@@ -18,7 +17,7 @@ public class ByteSerializer {
 	public ByteSerializer(byte[] bytes) {
 		if (bytes == null)
 			return;
-		_bytes.AddRange(bytes.ToArray());
+		_bytes.AddRange(bytes);
 	}
 
 	public byte[] GetBytes() {
@@ -39,19 +38,19 @@ public class ByteSerializer {
 	}
 
 	public void Add(double value) {
-		_bytes.AddRange(BitConverter.GetBytes(value).ToArray());
+		_bytes.AddRange(BitConverter.GetBytes(value));
 	}
 
 	public void Add(float value) {
-		_bytes.AddRange(BitConverter.GetBytes(value).ToArray());
+		_bytes.AddRange(BitConverter.GetBytes(value));
 	}
 
 	public void Add(int value) {
-		_bytes.AddRange(BitConverter.GetBytes(value).ToArray());
+		_bytes.AddRange(BitConverter.GetBytes(value));
 	}
 
 	public void Add(long value) {
-		_bytes.AddRange(BitConverter.GetBytes(value).ToArray());
+		_bytes.AddRange(BitConverter.GetBytes(value));
 	}
 
 	/// <summary>
@@ -59,12 +58,12 @@ public class ByteSerializer {
 	/// </summary>
 	public void Add(string value) {
 		var buf = Encoding.UTF8.GetBytes(value);
-		_bytes.AddRange(BitConverter.GetBytes(buf.Length).ToArray());
-		_bytes.AddRange(buf.ToArray());
+		_bytes.AddRange(BitConverter.GetBytes(buf.Length));
+		_bytes.AddRange(buf);
 	}
 
 	public void Add(uint value) {
-		_bytes.AddRange(BitConverter.GetBytes(value).ToArray());
+		_bytes.AddRange(BitConverter.GetBytes(value));
 	}
 
 	public bool GetBoolean() {

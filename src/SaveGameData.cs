@@ -617,9 +617,9 @@ public class SaveGame
         XmlDocument doc = new XmlDocument();
         doc.LoadXml(data);
 
-        XmlNode jello = doc.SelectSingleNode("/Items");
+        XmlNode root = doc.SelectSingleNode("/Items");
 
-        XmlNodeList nodes = jello.SelectNodes("Category");
+        XmlNodeList nodes = root.SelectNodes("Category");
 
         foreach (XmlNode node in nodes)
         {
@@ -650,9 +650,9 @@ public class SaveGame
         XmlDocument doc = new XmlDocument();
         doc.LoadXml(data);
 
-        XmlNode jello = doc.SelectSingleNode("/Levels");
+        XmlNode root = doc.SelectSingleNode("/Levels");
 
-        XmlNodeList nodes = jello.SelectNodes("Level");
+        XmlNodeList nodes = root.SelectNodes("Level");
 
         foreach (XmlNode node in nodes)
         {
@@ -844,13 +844,13 @@ public class SaveGame
 
     public SGAchievement GetCreateAchievement(string id)
     {
-        SGAchievement achievements;
-        if (!AchievementList.TryGetValue(id, out achievements))
+        SGAchievement achievement;
+        if (!AchievementList.TryGetValue(id, out achievement))
         {
-            achievements = new SGAchievement(id);
-            AchievementList.Add(id, achievements);
+            achievement = new SGAchievement(id);
+            AchievementList.Add(id, achievement);
         }
-        return achievements;
+        return achievement;
     }
 
     public void CheckItemUnlocks()

@@ -45,8 +45,8 @@ public class SGEvent {
 
 	public virtual void Load(ByteSerializer serializer) {
 		id = serializer.GetString();
-		int i = serializer.GetInt();
-		for (int j = 0; j < i; j++) {
+		int prereqCount = serializer.GetInt();
+		for (int j = 0; j < prereqCount; j++) {
 			SGPrereq p = new SGPrereq();
 			p.id = serializer.GetString();
 			p.inverse = serializer.GetBoolean();

@@ -28,9 +28,9 @@ public static class Sound_Library {
 	
 	public static AudioClip GetSound(string ind)
 	{	
-		AudioClip temp;
-		if (lib.TryGetValue(ind, out temp)) {
-			return temp;
+		AudioClip clip;
+		if (lib.TryGetValue(ind, out clip)) {
+			return clip;
 		}
 		
 		// Unknown keys only log; callers must handle null.

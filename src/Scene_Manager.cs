@@ -17,7 +17,7 @@ public class Scene_Manager : MonoBehaviour {
 	public string[] CharacterPrefabs;	//the script will assume that the indices of the character prefabs array correspond to the prefabs named spawn_point_i			
 	public int zoneID = -1;
 	
-	int key;//the number of keys Niko has collected since loading this particular level
+	int keyCount;//the number of keys Niko has collected since loading this particular level
 	Keys_Panel keyPanel;
 
 	Animation transitionAnimation;
@@ -138,7 +138,7 @@ public class Scene_Manager : MonoBehaviour {
 		}
 		
 		// The key count restarts with every level.
-		key = 0;
+		keyCount = 0;
 		
 		//get reference to keys robot counter
 		GameObject keysRobot = GameObject.Find("UI Root (2D)/Camera/Top Left Anchor/Panel/Keys");
@@ -438,10 +438,10 @@ public class Scene_Manager : MonoBehaviour {
 	/// </summary>
 	public void KeyCollected()
 	{
-		key++;
+		keyCount++;
 		if(keyPanel)
 		{
-			keyPanel.UpdateKeys(key);
+			keyPanel.UpdateKeys(keyCount);
 		}
 	}
 	
@@ -455,12 +455,12 @@ public class Scene_Manager : MonoBehaviour {
 	{
 		// The count never drops below zero; a door without a key returns false and changes
 		// nothing.
-		if(key > 0)
+		if(keyCount > 0)
 		{
-			key -= 1;
+			keyCount -= 1;
 			if(keyPanel)
 			{
-				keyPanel.UpdateKeys(key);
+				keyPanel.UpdateKeys(keyCount);
 			}
 			return true;
 		}

@@ -35,35 +35,35 @@ public class Text_Manager {
 	
     private void Load() {
 		// Falls back to English when the current language has no file. If English is missing too,
-		// ta.text throws.
-		TextAsset ta = Resources.Load<TextAsset>("Characters/characters_" + Localization.instance.currentLanguage);
-		if(ta == null) {
-			ta = Resources.Load<TextAsset>("Characters/characters_English");
+		// charactersXML.text throws.
+		TextAsset charactersXML = Resources.Load<TextAsset>("Characters/characters_" + Localization.instance.currentLanguage);
+		if(charactersXML == null) {
+			charactersXML = Resources.Load<TextAsset>("Characters/characters_English");
 		}
 
 		// A refresh replaces the dictionary, so a reference held to the old one keeps the old
 		// language.
 		CharacterList = new Dictionary<string, TMCharacter>();
-		loadCharactersFromXML(ta.text);
+		loadCharactersFromXML(charactersXML.text);
 		
 	}
 
     private void loadCharactersFromXML(string data)
     {
-		TMCharacter c;
+		TMCharacter character;
 		
 		XmlDocument xmlDoc = new XmlDocument();
         xmlDoc.LoadXml (data);
 		XmlNode node = xmlDoc.SelectSingleNode ("/Characters");
 		foreach(XmlNode charNode in node.SelectNodes("Character")) {
-			c = new TMCharacter();
+			character = new TMCharacter();
 			// Every Character needs id, name and affinity, or this throws. A repeated id throws on
 			// Add.
-			c.id = charNode.Attributes["id"].Value;		
-			c.name = charNode.Attributes["name"].Value;	
-			c.affinity = charNode.Attributes["affinity"].Value;	
-			c.bio = charNode.InnerText.Trim();		
-			CharacterList.Add(c.id, c);
+			character.id = charNode.Attributes["id"].Value;		
+			character.name = charNode.Attributes["name"].Value;	
+			character.affinity = charNode.Attributes["affinity"].Value;	
+			character.bio = charNode.InnerText.Trim();		
+			CharacterList.Add(character.id, character);
 		}
     }
 
@@ -74,9 +74,9 @@ public class Text_Manager {
 	
 	public TMCharacter GetCharacter(string id) 
 	{
-		TMCharacter c;
-		if (CharacterList.TryGetValue(id, out c)) {
-			return c;
+		TMCharacter character;
+		if (CharacterList.TryGetValue(id, out character)) {
+			return character;
 		}
 		
 		return null;

@@ -17,28 +17,28 @@ public static class Utils {
 	/// Matching is exact and case-sensitive. "village" or any unknown id gives -1.
 	/// </summary>
 	public static int ZoneToInt (string zoneID) {
-		int i = -1;
+		int zone = -1;
 		switch(zoneID) {
 			case "Village":
-				i = 0;
+				zone = 0;
 				break;
 			case "nogport_meadows":
-				i = 1;	
+				zone = 1;	
 				break;		
 			case "powder_peaks":
-				i = 2;	
+				zone = 2;	
 				break;		
 			case "apricot_acres":
-				i = 3;	
+				zone = 3;	
 				break;		
 			case "deadlands":
-				i = 4;	
+				zone = 4;	
 				break;		
 			default:
 				break;
 		}
 		
-		return i;
+		return zone;
 	}
 
     /// <summary>

@@ -125,10 +125,10 @@ namespace UnityEngine
 		{
 			var targets = Colliders(layerMask).Where(c => !Touches(c.bounds, point1, point2, radius)).ToList();
 			Vector3 grow = Vector3.one * Mathf.Max(radius, 0f);
-			RaycastHit h2;
-			bool one = Cast(point1, direction, distance, grow, targets, out hit), two = Cast(point2, direction, distance, grow, targets, out h2);
-			if (two && (!one || h2.distance < hit.distance)) hit = h2;
-			return one || two;
+			RaycastHit endHit;
+			bool hitFromStart = Cast(point1, direction, distance, grow, targets, out hit), hitFromEnd = Cast(point2, direction, distance, grow, targets, out endHit);
+			if (hitFromEnd && (!hitFromStart || endHit.distance < hit.distance)) hit = endHit;
+			return hitFromStart || hitFromEnd;
 		}
 		public static bool CheckCapsule(Vector3 start, Vector3 end, float radius, int layerMask = DefaultRaycastLayers)
 		{

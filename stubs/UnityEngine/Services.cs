@@ -139,7 +139,7 @@ namespace UnityEngine
 	{
 		public static string Folder { get { return System.IO.Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 		// The same path gives the same asset, as Unity's loaded assets do.
-		static readonly Dictionary<string, Object> art_ = new Dictionary<string, Object>();
+		static readonly Dictionary<string, Object> placeholders = new Dictionary<string, Object>();
 		static readonly string[] audioFolders = { "Music", "Effects", "Sounds", "Audio" };
 
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
@@ -161,7 +161,7 @@ namespace UnityEngine
 			{
 				Object art;
 				string key = type.Name + ":" + path.ToLowerInvariant();
-				if (!art_.TryGetValue(key, out art) || art == null) art_[key] = art = (Object)Activator.CreateInstance(type);
+				if (!placeholders.TryGetValue(key, out art) || art == null) placeholders[key] = art = (Object)Activator.CreateInstance(type);
 				art.name = leaf;
 				return art;
 			}

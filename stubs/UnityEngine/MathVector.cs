@@ -95,9 +95,9 @@ namespace UnityEngine
 			Vector3 change = ClampMagnitude(current - target, maxSpeed * smoothTime);
 			Vector3 goal = target;
 			target = current - change;
-			Vector3 temp = (currentVelocity + omega * change) * deltaTime;
-			currentVelocity = (currentVelocity - omega * temp) * exp;
-			Vector3 output = target + (change + temp) * exp;
+			Vector3 velocityStep = (currentVelocity + omega * change) * deltaTime;
+			currentVelocity = (currentVelocity - omega * velocityStep) * exp;
+			Vector3 output = target + (change + velocityStep) * exp;
 			if (Dot(goal - current, output - goal) > 0f) {
 				output = goal;
 				currentVelocity = deltaTime > 0f ? (output - goal) / deltaTime : zero;

@@ -26,9 +26,9 @@ public class Sound_Manager : MonoBehaviour {
 			// Creates a persistent container on first access, as Input_Manager does.
 			if(_instance == null)
 			{
-				GameObject _instanceContainer = new GameObject("SoundManagerContainer");
-				DontDestroyOnLoad(_instanceContainer);
-				_instance = _instanceContainer.AddComponent<Sound_Manager>();
+				GameObject instanceContainer = new GameObject("SoundManagerContainer");
+				DontDestroyOnLoad(instanceContainer);
+				_instance = instanceContainer.AddComponent<Sound_Manager>();
 			}
 			return _instance;
 		}

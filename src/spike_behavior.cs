@@ -100,17 +100,8 @@ public class Spike_Behavior : MonoBehaviour
 		numActivates--;
 		if (multiPlateToggle)
 		{
-			// A release flips them only when the count falls back to a multiple of activatesRequired,
-			// never with 1 required; the others shake.
-			if (numActivates % activatesRequired != 0 || activatesRequired == 1)
-			{
-				ShakeSpikes();
-			}
-			else
-			{
-				isActive = !isActive;
-				StartCoroutine(ToggleSpikes());
-			}
+			// Only a press flips them; a release shakes them.
+			ShakeSpikes();
 		}
 		else
 		{

@@ -215,6 +215,8 @@ public class LevelTests
 		PowerScene.Begin("3_0_5");
 		Dismiss();
 		var toggle = One<Spike_Behavior>("Spikes_spikes");
+		WalkTo(At(1, 3)); WalkTo(At(1, 2), 3f);
+		Assert.False(toggle.GetComponent<BoxCollider>().enabled);	// the map's count 2: one press and its release leave them down
 		toggle.activatesRequired = 1;	// toggle spikes that one plate flips
 		WalkTo(At(1, 3)); WalkTo(At(1, 2), 3f);
 		Assert.True(toggle.GetComponent<BoxCollider>().enabled);	// raised, and left so when the plate lets go
